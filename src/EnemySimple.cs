@@ -1,0 +1,8 @@
+/*
+ * Enemy that adds nothing and keeps all BaseEnemy behaviour.
+ */
+using UnityEngine;
+public class EnemySimple : BaseEnemy
+{
+
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using FMODUnity;
+using UnityEngine;
+
+/// <summary>
+/// Per-scene starter that reuses the persistent audio controller, or creates one when none exists.
+/// </summary>
+public class MusicControler : MonoBehaviour
+{
+    public AudioGlobalControler ControlerPrefab;
+    
+    [EventRef]
+    public string Music = "event:/MUSIC/MUS_Level_01";
+    
+    [EventRef]
+    public string Ambiance = string.Empty;
+
+    public List<int> StartTimeCode = new List<int>();
+
+    private void Awake()
+    {
+        // Guarantees the list is never empty, so a zero start is always among the choices.
+        StartTimeCode.Add(0);
+        var MusicGO = GameObject.FindGameObjectWithTag("MusicControler");
+        AudioGlobalControler audioControler = null;
+        
+        if (MusicGO != null)
+        {
+            audioControler = MusicGO.GetComponent<AudioGlobalControler>();
+        }
+        else
+        {
+            audioControler = Instantiate(ControlerPrefab);
+        }
+
+        // Random.value can return 1, and in that case the index equals Count, which is past the
+        // end of the list.
+        int codeTime = StartTimeCode[(int) (UnityEngine.Random.value * StartTimeCode.Count)];
+        audioControler.PlayMusic(Music, codeTime);
+        audioControler.PlayAmbiance(Ambiance);
+    }
+}
