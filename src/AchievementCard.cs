@@ -63,9 +63,9 @@ public class AchievementCard : MonoBehaviour
 		var step = m_achievement.CurrentStep;
 		// Collected once the step index reaches the step count. For example, 3 steps and step 3
 		// gives Collected, so the list is never indexed past its end.
-		m_achievement.CurrentState = step >= m_achievement.Datas.Steps.Count ? AchievementStats.Collected : AchievementStats.Locked;
+		m_achievement.CurrentState = step >= m_achievement.Datas.Steps.Count ? AchievementStats.Collected : AchievementStats.Lock;
 
-		if (m_achievement.CurrentState == AchievementStats.Locked)
+		if (m_achievement.CurrentState == AchievementStats.Lock)
 		{
 			if (m_achievement.CurrentStep > m_achievement.Datas.Steps.Count
 			    && m_achievement.CurentValue >= m_achievement.Datas.Steps[step])

@@ -274,7 +274,7 @@ public class BaseEnemy : MonoBehaviour, iNinjaCollider
             // Returns before touching the combo when ScoreValue is zero or less, even for the
             // zero-score combo steps from ForceHit.
             if (ScoreValue <= 0) return;
-            int combo = ninja.AddScore(score);
+            int combo = ninja.AddScore(score, 1);
             bool basicFeedBack = combo > 1;
 
             // A perfect combo needs a killing blow on the pattern's last hittable enemy during a

@@ -1,5 +1,4 @@
-using Kino;
-using Ninja;
+using static Ninja;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -329,7 +329,7 @@ public class Boss02 : BaseBoss
             for (int i = m_curentBomb.Count - 1; i >= 0; i--)
             {
                 var bullet = m_curentBomb[i];
-                bullet.ForceHit(null);
+                bullet.ForceHit(null, 1);
             }
         }
 
@@ -345,7 +345,7 @@ public class Boss02 : BaseBoss
             for (int i = m_curentBomb.Count - 1; i >= 0; i--)
             {
                 var bullet = m_curentBomb[i];
-                bullet.ForceHit(null);
+                bullet.ForceHit(null, 1);
             }
         }
 
@@ -570,7 +570,7 @@ public class Boss02 : BaseBoss
 
         StartCoroutine(DeathCoroutine());
 
-        AchievementManager.UpdateStaticAchievement(BossAchID);
+        AchievementManager.UpdateStaticAchievement(BossAchID, 1);
     }
 
     /// <summary>

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using FMODUnity;
 
 public class ChainLevelRoot : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 /*
  * Button handler that adds 10000 score through SaveManager on every click.
  */
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 public class CheatScore : MonoBehaviour

@@ -7,7 +7,6 @@ using com.adjust.sdk;
 
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.UI;
 
 [ExecuteInEditMode]
 public class CollectionNinjaPanel : ICollectionPanel

@@ -3,9 +3,7 @@
  * QuitScene returns to story selection and stops the music.
  */
 using UnityEngine;
-using FMODUnity;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class Ending : MonoBehaviour
 {

@@ -6,7 +6,6 @@
  */
 using FMODUnity;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class EnemySpawner : MonoBehaviour
 {

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 
-using GameDataEditor;
 
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Purchasing;
-using UnityEngine.Advertisements;
 
 public class LevelWaveControler : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using UnityEngine;
 
 /// <summary>
 /// Pending strike on one collider; Delay is the seconds left until the dashing ninja reaches it.

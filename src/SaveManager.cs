@@ -5,10 +5,7 @@ using System.Reflection;
 using Random = UnityEngine.Random;
 using System.Text;
 using System.Linq;
-using UnityEngine.SocialPlatforms;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Facebook.Unity;
-using Newtonsoft.Json.Bson;
 
 /// <summary>
 /// Static holder for all player progress; every member is static, so state lives for the whole app

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using CodeStage.AntiCheat.ObscuredTypes;
-using UnityEngine;
 
 /// <summary>
 /// Owned FX and aura IDs are stored as comma-terminated lists, e.g. "3,5," for IDs 3 and 5.

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using ZalneZa.Extensions;
 
 public class SelectLevelButton : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using ZalneZa.Extensions;
 
 public class SelectModeSwapBtn : MonoBehaviour
 {

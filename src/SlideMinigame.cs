@@ -1,7 +1,5 @@
-using Kino;
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class SlideMinigame : BaseMinigame
 {
@@ -176,7 +174,7 @@ public class SlideMinigame : BaseMinigame
         {
             // The drag is measured in viewport space so swipe direction is independent of screen
             // size.
-            var dif = Camera.main.WorldToViewportPoint(InputManager.instance.MouseWorldPosition) - Camera.main.WorldToViewportPoint(InputManager.instance.MousePressPosition);
+            var dif = Camera.main.WorldToViewportPoint(InputManager.instance.MouseWorldPosition) - Camera.main.ScreenToViewportPoint(InputManager.instance.MousePressPosition);
             dif.z = 0;
 
             OnHit(dif);

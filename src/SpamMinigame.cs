@@ -1,4 +1,3 @@
-using Kino;
 using UnityEngine;
 
 public class SpamMinigame : BaseMinigame {

@@ -4,7 +4,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using FMODUnity;
 using UnityEngine.SceneManagement;
 
 public class StoryOptionRoot : MonoBehaviour {

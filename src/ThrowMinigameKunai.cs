@@ -95,7 +95,7 @@ public class ThrowMinigameKunai : MonoBehaviour
                 m_threw = true;
                 // The direction is taken in screen space and normalised, then used as a
                 // world-space velocity.
-                m_direction = (m_camera.WorldToScreenPoint(InputManager.instance.MouseWorldPosition) - m_camera.WorldToScreenPoint(InputManager.instance.MousePressPosition)).normalized;
+                m_direction = (m_camera.WorldToScreenPoint(InputManager.instance.MouseWorldPosition) - InputManager.instance.MousePressPosition).normalized;
             }
         }
 

@@ -7,8 +7,6 @@
  * lost life, the wave ID steps back one; otherwise the step advances. Steps 4 and 5 also advance
  * as soon as the correct tap lands.
  */
-using DG.Tweening;
-using FMODUnity;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

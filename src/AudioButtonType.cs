@@ -1,0 +1,5 @@
+public enum AudioButtonType
+{
+    MUSIC,
+    SOUNDS
+}

@@ -1,0 +1,6 @@
+public enum DecorType
+{
+    Smooth,
+    Solid,
+    Stopper
+}

@@ -1,0 +1,5 @@
+public enum FxCollectionGroup
+{
+    FX,
+    AURA
+}

@@ -1,0 +1,8 @@
+public enum MoneyType
+{
+    Souls,
+    Flower,
+    Facebook,
+    Real,
+    Score
+}

@@ -1,0 +1,7 @@
+public enum NinjaState
+{
+    Normal,
+    Hidden,
+    Dashing,
+    Sliding
+}

@@ -1,0 +1,6 @@
+public enum SaveInfoEnum
+{
+    Souls,
+    Shuriken,
+    flowers
+}

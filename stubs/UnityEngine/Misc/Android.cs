@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine's AndroidJavaClass: a device stand-in that logs each call through the engine's log.
+using System;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public class AndroidJavaClass
+    {
+        readonly string m_className;
+
+        public AndroidJavaClass(string className) { m_className = className; }
+
+        public void CallStatic(string methodName, params object[] args)
+            => Engine.Write($"[Android] {m_className}.{methodName}({string.Join(", ", Array.ConvertAll(args, a => a is string s ? "\"" + s + "\"" : Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture)))})");
+    }
+}
