@@ -1,5 +1,6 @@
 using System;
-using System.Collections.Generic;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -12,20 +13,19 @@ namespace PhonePlayer
     /// </summary>
     public static partial class SceneTable
     {
-        private static readonly Dictionary<string, Action<GamePlayer>> s_scenes = new Dictionary<string, Action<GamePlayer>>
-        {
-            { "Splash", BuildSplash },
-            { "SelectMode", BuildSelectMode },
-        };
-
+        /// <summary>
+        /// Builds scene NAME with the method BuildNAME of this class; every "NiveauNNNN" level,
+        /// "_boss" ones too, with BuildLevel. False for a name the table doesn't hold.
+        /// </summary>
         public static bool Build(string name, GamePlayer player)
         {
-            Action<GamePlayer> build;
-            if (!s_scenes.TryGetValue(name, out build))
+            string method = Regex.IsMatch(name, "^Niveau[0-9]{4}") ? "BuildLevel" : "Build" + name;
+            MethodInfo build = typeof(SceneTable).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static);
+            if (build == null)
             {
                 return false;
             }
-            build(player);
+            build.Invoke(null, new object[] { player });
             return true;
         }
 
@@ -56,6 +56,16 @@ namespace PhonePlayer
         {
             Text label = Add<Text>(Ui(name, parent));
             label.text = text;
+            return label;
+        }
+
+        /// <summary>
+        /// A TranslatedText whose text, as set in the editor, is the key it translates at Start.
+        /// </summary>
+        private static TranslatedText Translated(string name, Transform parent, string key)
+        {
+            TranslatedText label = Add<TranslatedText>(Ui(name, parent));
+            typeof(Text).GetField("m_Text", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(label, key);
             return label;
         }
 
