@@ -203,7 +203,7 @@ namespace PhonePlayer
         /// A start is a new process on the phone: the game's static fields go back to their
         /// initial values.
         /// </summary>
-        private static void ResetStatics()
+        private static unsafe void ResetStatics()
         {
             foreach (Type type in typeof(SaveManager).Assembly.GetTypes())
             {
@@ -220,7 +220,7 @@ namespace PhonePlayer
                 }
                 if (type.TypeInitializer != null)
                 {
-                    type.TypeInitializer.Invoke(null, null);
+                    ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
                 }
             }
         }
