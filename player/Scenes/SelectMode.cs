@@ -56,6 +56,12 @@ namespace PhonePlayer
             TipsBubble bubble = Add<TipsBubble>(tips.gameObject);
             bubble.Root = Ui("TipsRoot", tips.transform);
             tips.onClick.AddListener(bubble.OnCLic);
+
+            Button daily = Press("DailyGiftButton", root.Root.transform, null);
+            DailyGiftButton dailyGift = Add<DailyGiftButton>(daily.gameObject);
+            dailyGift.SceneToLoad = "DailyGift";
+            dailyGift.Pastille = Ui("Pastille", daily.transform);
+            daily.onClick.AddListener(dailyGift.OnClic);
         }
 
         private static void SwapButton(string name, Transform parent, Button story, Button endless, bool left)
