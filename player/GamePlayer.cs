@@ -46,8 +46,24 @@ namespace PhonePlayer
             Engine.SceneBuilder = name => SceneTable.Build(name, this);
             Engine.PrefabProvider = PrefabTable.Load;
             UnityEngine.Random.InitState(m_settings.Seed);
-            SceneManager.LoadScene(FirstScene);
+            Web.Redirect = Redirect;
+            SceneManager.LoadScene(m_settings.FirstScene);
             Engine.Run(0.5f);
+        }
+
+        /// <summary>
+        /// Where a request of the code goes: an address on this machine as it is; any other, the
+        /// cross-promotion data (a .json) to its setting and other files (its images) beside it.
+        /// </summary>
+        private string Redirect(string url)
+        {
+            Uri uri = new Uri(url);
+            if (uri.IsLoopback)
+            {
+                return url;
+            }
+            Uri data = new Uri(m_settings.CrossPromoUrl);
+            return uri.AbsolutePath.EndsWith(".json") ? data.AbsoluteUri : new Uri(data, uri.Segments[uri.Segments.Length - 1]).AbsoluteUri;
         }
 
         /// <summary>
@@ -78,6 +94,10 @@ namespace PhonePlayer
                     break;
                 case "release":
                     Pointer(null, false);
+                    break;
+                case "key":
+                    Engine.SetKey(Enum.Parse<KeyCode>(words[1], true), words[2] == "down");
+                    Engine.Frame();
                     break;
                 case "dump":
                     Console.Write(Dump());
@@ -181,6 +201,11 @@ namespace PhonePlayer
             if (label != null && label.enabled)
             {
                 text.Append(" \"" + label.text + "\"");
+            }
+            Canvas canvas = transform.GetComponent<Canvas>();
+            if (canvas != null && !canvas.enabled)
+            {
+                text.Append(" [hidden]");
             }
             Toggle toggle = transform.GetComponent<Toggle>();
             if (toggle != null)

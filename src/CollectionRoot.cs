@@ -115,7 +115,7 @@ public class CollectionRoot : MonoBehaviour
         int totalSkin = 0;
         int skinUnlocked = 0;
 
-        NinjaVisualUI[] skins = SkinPanel.GetComponentsInChildren<NinjaVisualUI>();
+        NinjaVisualUI[] skins = SkinPanel.GetComponentsInChildren<NinjaVisualUI>(true);
         foreach (NinjaVisualUI skin in skins)
         {
             totalSkin++;
@@ -126,7 +126,7 @@ public class CollectionRoot : MonoBehaviour
         }
 
         int levelUnlocked = SaveManager.GetLastLevelUnocked();
-        CollectionEnemyButton[] enemies = EnemyPanel.GetComponentsInChildren<CollectionEnemyButton>();
+        CollectionEnemyButton[] enemies = EnemyPanel.GetComponentsInChildren<CollectionEnemyButton>(true);
         foreach (CollectionEnemyButton enemy in enemies)
         {
             totalSkin++;
@@ -145,7 +145,7 @@ public class CollectionRoot : MonoBehaviour
         }
 
         // Every card adds to the total but is counted unlocked only if owned in its own group.
-        FXCollectionUI[] FXs = FXPanel.GetComponentsInChildren<FXCollectionUI>();
+        FXCollectionUI[] FXs = FXPanel.GetComponentsInChildren<FXCollectionUI>(true);
         foreach(FXCollectionUI fx in FXs)
         {
             totalSkin++;

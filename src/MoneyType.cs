@@ -4,5 +4,5 @@ public enum MoneyType
     Flower,
     Facebook,
     Real,
-    Score
+    Score = Souls
 }

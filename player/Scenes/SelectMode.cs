@@ -31,6 +31,8 @@ namespace PhonePlayer
             LoadScene endlessLoad = Add<LoadScene>(endless.gameObject);
             endlessLoad.SceneToLoad = "Endless";
             endless.onClick.AddListener(endlessLoad.OnClic);
+            Translated("Label", story.transform, "Menu_Story");
+            Translated("Label", endless.transform, "Menu_Endless");
             SwapButton("SwapLeft", root.Root.transform, story, endless, true);
             SwapButton("SwapRight", root.Root.transform, story, endless, false);
 
@@ -56,6 +58,13 @@ namespace PhonePlayer
             TipsBubble bubble = Add<TipsBubble>(tips.gameObject);
             bubble.Root = Ui("TipsRoot", tips.transform);
             tips.onClick.AddListener(bubble.OnCLic);
+
+            GameObject promo = Ui("CrossPromoSplash", null);
+            Add<Canvas>(promo).enabled = false;
+            Pelnerix.CrossPromo.SplashScreen splash = Add<Pelnerix.CrossPromo.SplashScreen>(promo);
+            splash.SplashImage = Add<RawImage>(Ui("SplashImage", promo.transform));
+            Add<Button>(splash.SplashImage.gameObject).onClick.AddListener(splash.OnClick);
+            Press("CloseButton", promo.transform, splash.OnClose);
 
             Button daily = Press("DailyGiftButton", root.Root.transform, null);
             DailyGiftButton dailyGift = Add<DailyGiftButton>(daily.gameObject);

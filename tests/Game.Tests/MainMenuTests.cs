@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -55,10 +56,13 @@ namespace Game.Tests
         {
             Start();
             Run("click StoryButton", "wait 0.5");
-            Assert.True(Logged("Niveau0001"));
+            Assert.Equal("Niveau0001", SceneManager.GetActiveScene().name);
             SaveManager.Save("Niveau0001", 1, 100);
+            Run("quit");
+
+            Start();
             Run("click StoryButton", "wait 0.5");
-            Assert.True(Logged("StorySelection"));
+            Assert.Equal("StorySelection", SceneManager.GetActiveScene().name);
         }
 
         [Fact]

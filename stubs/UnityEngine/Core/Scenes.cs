@@ -86,10 +86,11 @@ namespace UnityEngine.SceneManagement
             return op.async;
         }
 
-        // End of frame: the queued loads and unloads take effect.
+        // End of frame: the queued loads and unloads take effect, and those asked for meanwhile (in an Awake) too.
         internal static void Process()
         {
-            foreach (Op op in s_ops.ToArray())
+            List<Op> seen = new List<Op>();
+            for (Op op; (op = s_ops.Find(o => !seen.Contains(o))) != null; seen.Add(op))
             {
                 if (op.async != null && !op.async.allowSceneActivation) { op.async.progress = 0.9f; continue; }
                 s_ops.Remove(op);

@@ -51,7 +51,8 @@ namespace UnityEngine
 
         public WWW(string url) { m_task = Web.Get(url); }
 
-        public override bool keepWaiting => !m_task.IsCompleted;
+        /// <summary>A frame spent waiting for the response lets up to a frame of real time pass.</summary>
+        public override bool keepWaiting => !m_task.Wait(17);
         public string error => m_task.IsCompleted ? m_task.Result.error : null;
         public string text => m_task.IsCompleted ? Web.Text(m_task.Result.data) : "";
 
@@ -84,17 +85,13 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { m_url = uri };
 
-        /// <summary>Starts the request; the operation turns done (the data in place) when the response has arrived.</summary>
+        /// <summary>Makes the request and waits for the response: the operation is done, the data in place, at once.</summary>
         public AsyncOperation Send()
         {
             if (m_op != null) return m_op;
             m_op = new AsyncOperation();
-            Web.Get(m_url).ContinueWith(t =>
-            {
-                downloadHandler.m_data = t.Result.data;
-                Thread.MemoryBarrier();
-                m_op.Finish();
-            });
+            downloadHandler.m_data = Web.Get(m_url).Result.data;
+            m_op.Finish();
             return m_op;
         }
     }
