@@ -142,13 +142,23 @@ namespace PhonePlayer
             {
                 Console.WriteLine(name + " is not interactable");
             }
-            else if (target is Button)
-            {
-                ((Button)target).onClick.Invoke();
-            }
             else
             {
-                ((Toggle)target).isOn = !((Toggle)target).isOn;
+                try
+                {
+                    if (target is Button)
+                    {
+                        ((Button)target).onClick.Invoke();
+                    }
+                    else
+                    {
+                        ((Toggle)target).isOn = !((Toggle)target).isOn;
+                    }
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             Engine.Frame();
         }
