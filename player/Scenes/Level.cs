@@ -12,7 +12,9 @@ namespace PhonePlayer
         /// </summary>
         private static void BuildLevel(GamePlayer player)
         {
-            Add<CameraTools>(MainCamera().gameObject).GetComponent<Camera>().orthographicSize = 160f;
+            Camera camera = MainCamera();
+            camera.orthographicSize = 160f;
+            Add<CameraTools>(camera.gameObject);
             LevelWaveControler level = Add<LevelWaveControler>(Obj("LevelWaveControler"));
             level.LevelType = LevelType.Story;
             level.NinjaSpawn = Obj("NinjaSpawn", level.transform).transform;

@@ -12,7 +12,7 @@ namespace PhonePlayer
         /// </summary>
         private static readonly (string number, (int id, float x, float y)[] enemies)[] s_patterns =
         {
-            ("0001", new[] { (0, -20f, 0f), (0, 20f, 0f) }),
+            ("0001", new[] { (0, -45f, 0f), (0, -20f, 0f), (0, 20f, 0f) }),
             ("0002", new[] { (0, -50f, 0f) }),
         };
 
@@ -128,6 +128,7 @@ namespace PhonePlayer
             options.Pause = Ui("Pause", options.transform);
             options.Pause.SetActive(false);
             Press("PauseButton", options.transform, options.OnClic);
+            Press("ResumeButton", options.Pause.transform, options.OnClic);
             ui.OptionRoot = options;
         }
 
