@@ -99,6 +99,8 @@ namespace PhonePlayer
                     NinjaKunai throwing = kunai.AddComponent<NinjaKunai>();
                     throwing.Speed = 250f;
                     throwing.Visual = kunai.AddComponent<SpriteRenderer>();
+                    kunai.AddComponent<CircleCollider2D>().isTrigger = true;
+                    kunai.AddComponent<Rigidbody2D>();
                 });
                 ninja.EnemyHits = new List<GameObject>();
                 ninja.Aura = new List<GameObject>();

@@ -168,6 +168,7 @@ public class FacebookAdProvider : MonoBehaviour, IAdProvider {
     public void ShowInterstitial(Action onAdSuccessFullyComplete)
     {
         if (isinterstitialLoaded) {
+            interstitialAd.interstitialAdDidClose += onAdSuccessFullyComplete;
             interstitialAd.Show();
             // Cleared as soon as the ad is shown, since interstitialAdDidClose does not reset this
             // flag.

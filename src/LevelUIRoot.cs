@@ -179,8 +179,8 @@ public class LevelUIRoot : MonoBehaviour
 
     public IEnumerator OnWaveClear(int index)
     {
-        // Tutorial levels skip the scroll step.
-        if (m_levelType != LevelType.Tuto)
+        // Tutorial and endless levels, which build no scroll, skip the scroll step.
+        if (m_levelType != LevelType.Tuto && m_levelType != LevelType.Endless)
         {
             WaveView.gameObject.SetActive(true);
             WaveView.transform.localScale = Vector3.one;

@@ -191,7 +191,7 @@ public class Tuto : LevelWaveControler
                 if (poi != null)
                 {
                     // During the prompt every pointer's label switches to the combo text.
-                    poi.GetComponentInChildren<Text>().text = "Combo";
+                    poi.GetComponentInChildren<Text>(true).text = "Combo";
                 }
                 else
                 {

@@ -87,7 +87,7 @@ namespace PhonePlayer
                 enemy.LevelUnlockTreshold = level;
                 enemy.BG = button.GetComponent<Image>();
                 enemy.LockedBG = Sprite("LockedBG");
-                enemy.Visual = Picture("Mob_" + id, button.transform);
+                enemy.Visual = Picture("Visual", button.transform);
                 button.onClick.AddListener(enemy.OnClic);
             }
 

@@ -12,6 +12,10 @@ namespace PhonePlayer
         /// </summary>
         private static void BuildLevel(GamePlayer player)
         {
+            if (BuildTutorial(player))
+            {
+                return;
+            }
             Camera camera = MainCamera();
             camera.orthographicSize = 160f;
             Add<CameraTools>(camera.gameObject);
@@ -22,6 +26,9 @@ namespace PhonePlayer
             level.WaveSpawnCenter = Obj("WaveSpawnCenter", level.transform).transform;
             level.WaveSpawnCenter.position = new Vector3(0f, 100f, 0f);
             level.WaveInformations = new List<WaveInformation> { Wave("0001"), Wave("0002"), Wave("0001", "0002") };
+            GiantWaves(level);
+            EnemyLevel(level);
+            BossLevel(level);
         }
 
         private static WaveInformation Wave(params string[] patterns)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -14,6 +15,7 @@ namespace PhonePlayer
         {
             ("0001", new[] { (0, -45f, 0f), (0, -20f, 0f), (0, 20f, 0f) }),
             ("0002", new[] { (0, -50f, 0f) }),
+            GiantPattern(),
         };
 
         /// <summary>
@@ -24,6 +26,7 @@ namespace PhonePlayer
             return new List<EnemyLoadInfo>
             {
                 new EnemyLoadInfo { ID = 0, EnemyPrefab = Skeleton<EnemySimple>("EnemySimple") },
+                GiantInfo(),
             };
         }
 
@@ -31,7 +34,7 @@ namespace PhonePlayer
         /// A skeleton: a trigger box the size of its body; its animator comes out of the portal
         /// (OnSpawn) and, on "Death", removes it (DestroySkull), as the clips do.
         /// </summary>
-        private static GameObject Skeleton<T>(string name) where T : BaseEnemy
+        private static GameObject Skeleton<T>(string name, System.Action<T> more = null) where T : BaseEnemy
         {
             return Engine.Prefab(name, go =>
             {
@@ -47,6 +50,7 @@ namespace PhonePlayer
                 enemy.Speed = 25f;
                 enemy.Skippable = false;
                 enemy.FXRoot = go.transform;
+                more?.Invoke(enemy);
             });
         }
 
@@ -61,6 +65,7 @@ namespace PhonePlayer
             Add<GraveManager>(Obj("GraveManager", null, "GraveManager")).SpawnGravePoints = new List<Transform>();
             EnemiesLoader loader = Add<EnemiesLoader>(Obj("EnemiesLoader", null, "EnemiesLoader"));
             loader.Infos = EnemyPrefabs();
+            loader.Infos.AddRange(EnemyKinds());
             Engine.Prefab("EnemySpawner", go =>
             {
                 loader.Spawner = go.AddComponent<EnemySpawner>();
@@ -72,7 +77,7 @@ namespace PhonePlayer
                 });
             });
             List<Pattern> patterns = new List<Pattern>();
-            foreach ((string number, (int id, float x, float y)[] enemies) in s_patterns)
+            foreach ((string number, (int id, float x, float y)[] enemies) in s_patterns.Concat(s_kindPatterns))
             {
                 PatternInfo info = null;
                 Engine.Prefab("Pattern" + number + "_Info", go =>
@@ -87,6 +92,7 @@ namespace PhonePlayer
                 });
                 patterns.Add(new Pattern { Infos = info, PatternName = number });
             }
+            patterns.AddRange(BossPatterns(loader));
             Add<WaveManager>(Obj("WaveManager", null, "WaveControler")).Patterns = patterns;
             LevelUi();
         }

@@ -57,6 +57,7 @@ namespace PhonePlayer
             achievementPopup.TextToShow = new List<string>();
             achievementPopup.Root = Ui("Root", popup.transform);
             achievementPopup.SuccesLabel = Add<TranslatedText>(Ui("SuccesLabel", achievementPopup.Root.transform));
+            Translated("UnlockedLabel", achievementPopup.Root.transform, "Ach_unlocked");
 
             Add<AudioGlobalControler>(Obj("AudioGlobalControler", null, "MusicControler"));
             GameObject ads = Obj("AdManager");

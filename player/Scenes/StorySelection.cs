@@ -122,6 +122,7 @@ namespace PhonePlayer
             scroll.Popup.transform.localScale = Vector3.zero;
             scroll.SkinSprite = Picture("SkinSprite", scroll.Popup.transform);
             scroll.BgButton = Press("SkinPopupButton", scroll.Popup.transform, scroll.HideAndOpenPopup);
+            Press("SkinPopupClose", scroll.Popup.transform, scroll.HidePopup);
             scroll.Yokai = Sprite("Yokai");
             scroll.Yokaiette = Sprite("Yokaiette");
             scroll.BossSprite01 = Sprite("Boss01");

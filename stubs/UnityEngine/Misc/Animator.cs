@@ -10,6 +10,7 @@ namespace UnityEngine
 
         List<ClipEvent> m_events = new List<ClipEvent>();
         List<ClipEvent> m_pending = new List<ClipEvent>();
+        HashSet<string> m_final = new HashSet<string>();
         Dictionary<string, object> m_params = new Dictionary<string, object>();
         string m_state = "";
         float m_stateTime;
@@ -24,6 +25,9 @@ namespace UnityEngine
         /// </summary>
         public void AddEvent(string key, float seconds, string method, object argument = null)
             => m_events.Add(new ClipEvent { key = key, seconds = seconds, method = method, argument = argument });
+
+        /// <summary>Makes the state that key enters one that nothing leaves, as a clip with no transition out (a death).</summary>
+        public void AddFinalState(string key) { m_final.Add(key); AddEvent(key, 0f, null); }
 
         public void SetTrigger(string name) => Enter(name);
         public void SetBool(string name, bool value) => SetParameter(name, value, value ? "true" : "false");
@@ -48,7 +52,7 @@ namespace UnityEngine
 
         void Enter(string key)
         {
-            if (!m_events.Exists(e => e.key == key)) return;
+            if (m_final.Contains(m_state) || !m_events.Exists(e => e.key == key)) return;
             m_state = key;
             m_stateTime = 0f;
             m_pending = m_events.FindAll(e => e.key == key && e.method != null);
