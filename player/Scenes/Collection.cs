@@ -183,7 +183,7 @@ namespace PhonePlayer
             tile.MoneyType = money;
             tile.Price = price;
             tile.LevelUnlockTreshold = level;
-            tile.RealCurencyId = money == MoneyType.Real ? "com.pelnerix.nindash." + name.ToLower() : null;
+            tile.RealCurencyId = money == MoneyType.Real ? name.ToLower() : null;
             tile.BGImage = button.GetComponent<Image>();
             tile.NinjaSprite = Sprite(name);
             tile.Renderer = Picture("Ninja", button.transform);

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text.RegularExpressions;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -50,15 +49,18 @@ namespace Game.Tests
         public void OpensFromTheMapWithItsBadgesAndCompletionThenCloses()
         {
             Start();
-            SaveManager.Save("Niveau0001", 3, 100);
+            for (int n = 1; n <= 5; n++)
+            {
+                SaveManager.Save("Niveau" + n.ToString("D4"), 3, 100);
+            }
             SaveManager.AddFlowers(20);
             AchievementManager.UpdateStaticAchievement(25, 1);
             Run("click StoryButton", "wait 3");
             Assert.True(Shows(@"CollectionButton\r?\n\s+Pastille"));
             Run("click CollectionButton", "wait 2");
             Assert.True(Shows(@"AchievementTab\r?\n\s+Pastille") && Shows(@"FXTab\r?\n\s+Pastille") && !Shows(@"EnemyTab\r?\n\s+Pastille"));
-            // Skin000 and enemy 001 of 46 skins, 9 enemies, 49 achievement steps and 8 effects.
-            Assert.True(Shows("CompletionText \"1\""));
+            // Skin000 and enemies 001 to 003 of 46 skins, 9 enemies, 49 achievement steps and 8 effects.
+            Assert.True(Shows("CompletionText \"3\""));
             Run("click PreviousButton", "wait 1");
             Assert.DoesNotContain("NinjaScroll", Player.Dump());
         }
