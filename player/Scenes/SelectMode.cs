@@ -22,7 +22,9 @@ namespace PhonePlayer
             root.IOSRoot = Ui("IOSRoot", menu.transform);
             root.IOSRoot.SetActive(false);
             root.RestoreButton = Ui("RestoreButton", root.IOSRoot.transform);
-            root.LeaderButton = Ui("LeaderButton", root.IOSRoot.transform);
+            Button leader = Press("LeaderButton", root.IOSRoot.transform, null);
+            root.LeaderButton = leader.gameObject;
+            leader.onClick.AddListener(Add<ShowLeaderboardButton>(leader.gameObject).OnClic);
 
             Button story = Press("StoryButton", root.Root.transform, root.StartGame);
             root.StartButton = Add<LoadScene>(story.gameObject);
@@ -71,7 +73,21 @@ namespace PhonePlayer
             dailyGift.SceneToLoad = "DailyGift";
             dailyGift.Pastille = Ui("Pastille", daily.transform);
             daily.onClick.AddListener(dailyGift.OnClic);
+
+            Button pack = Press("StarterPackButton", root.Root.transform, null);
+            IAPButton starter = Add<IAPButton>(pack.gameObject);
+            starter.Root = pack.gameObject;
+            starter.ProductID = StarterPackId;
+            starter.PriceLabel = Label("Price", pack.transform);
+            starter.PurchaseCallback = new UnityEngine.Events.UnityEvent();
+            starter.PurchaseCallback.AddListener(() => System.Array.ForEach(new[] { "Skin111", "Skin002", "Skin103", "Skin108" }, SaveManager.UnlockSkin));
+            pack.onClick.AddListener(starter.OnCLic);
         }
+
+        /// <summary>
+        /// The id IAPButton compares with to find the starter pack.
+        /// </summary>
+        public const string StarterPackId = "com.pelnerix.nindash.starterpack";
 
         private static void SwapButton(string name, Transform parent, Button story, Button endless, bool left)
         {

@@ -65,7 +65,7 @@ namespace PhonePlayer
             Add<FacebookAdProvider>(Obj("FacebookAdProvider", ads.transform));
             Add<InputManager>(Obj("InputManager"));
             Add<SocialManager>(Obj("SocialManager"));
-            Add<Purchaser>(Obj("Purchaser")).ProductIDs = new[] { "com.pelnerix.nindash.skin006", "com.pelnerix.nindash.skin017", "com.pelnerix.nindash.skin022", "com.pelnerix.nindash.skin106", "com.pelnerix.nindash.skin117", "com.pelnerix.nindash.skin122" };
+            Add<Purchaser>(Obj("Purchaser")).ProductIDs = new[] { "skin006", "skin017", "skin022", "skin106", "skin117", "skin122", StarterPackId };
         }
     }
 }

@@ -103,7 +103,7 @@ namespace Game.Tests
         {
             Open(1, 100000);
             Run("click Skin006", "wait 0.5", "click EquipButton", "wait 1");
-            Assert.True(Logged("purchase of com.pelnerix.nindash.skin006 declined (unpaid)"));
+            Assert.True(Logged("purchase of skin006 declined (unpaid)"));
             Assert.False(SaveManager.HasSkin("Skin006"));
             Assert.Equal(100000, SaveManager.CurrentScoreCount());
         }
