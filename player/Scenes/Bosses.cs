@@ -193,7 +193,7 @@ namespace PhonePlayer
                 go.AddComponent<DepthSorter>();
                 Boss02_fireball fireball = go.AddComponent<Boss02_fireball>();
                 fireball.Speed = 80f;
-                fireball.BurstFX = boss.DestroyFX;
+                fireball.BurstFX = PrefabTable.Fx("FireballBurst", 0.5f, true);
                 fireball.FXRoot = go.transform;
             });
             boss.BabyPrefab = Engine.Prefab("Baby", go =>

@@ -15,6 +15,7 @@ namespace Game.Tests
         private static readonly Vector3 s_corner = new Vector3(-75f, -120f, 0f);
 
         private LevelWaveControler m_level;
+        private ScoreRoot m_score;
 
         /// <summary>
         /// Saves every level before BOSS, opens the map and starts BOSS from its tomb (K on its world).
@@ -28,6 +29,7 @@ namespace Game.Tests
             }
             Run("click StoryButton", "wait 3", "tap " + (180 + 240 * (k % 4)) + " " + (1590 - 360 * (k / 4)), "wait 2", "click GoButton", "wait 1");
             m_level = UnityEngine.Object.FindObjectOfType<LevelWaveControler>();
+            m_score = UnityEngine.Object.FindObjectOfType<ScoreRoot>();
             Assert.Equal("Niveau" + boss.ToString("D4") + "_boss", SceneManager.GetActiveScene().name);
         }
 
@@ -68,9 +70,10 @@ namespace Game.Tests
         private void AssertWon(int achievement, string gameCenterId)
         {
             Assert.True(ResultsLoaded());
-            Assert.Null(m_level.Boss);
+            Run("wait 1");
+            Assert.True(m_level.Boss == null);
             Assert.Equal(3, m_level.GetLifePoint());
-            Assert.True(UnityEngine.Object.FindObjectOfType<ScoreRoot>().GetScore() >= 1000);
+            Assert.True(m_score.GetScore() >= 1000);
             Assert.Equal(1, SaveManager.GetAchievements()[achievement].CurentValue);
             Assert.True(Logged("GameCenter SubmitAchievement " + gameCenterId + " 100%"));
         }
@@ -86,7 +89,9 @@ namespace Game.Tests
             Fight((boss, ninja) => ((Boss01)boss).Hittable() ? boss.transform.position : ToCorner(ninja));
             AssertWon(19, "boss1");
             Assert.Equal(0f, bar.rectTransform.sizeDelta.x);
-            Assert.NotNull(SaveManager.GetInformation("Niveau0016_boss"));
+            Run("wait 15", "click NextButton", "wait 5");
+            Assert.Equal("StorySelection", SceneManager.GetActiveScene().name);
+            Assert.Null(GameObject.Find("World2/WorldLock"));
         }
 
         [Fact]
