@@ -22,7 +22,7 @@ namespace PhonePlayer
         {
             ("0101", new[] { (1, 0f, 0f) }),
             ("0102", new[] { (2, 0f, 0f) }),
-            ("0103", new[] { (3, -40f, 0f), (3, 0f, 0f), (3, 40f, 0f) }),
+            ("0103", new[] { (3, -45f, 0f), (3, 0f, 40f), (3, 45f, 0f) }),
             ("0104", new[] { (4, 0f, 0f) }),
             ("0105", new[] { (5, 0f, 0f) }),
             ("0106", new[] { (6, 0f, 0f) }),
@@ -92,7 +92,7 @@ namespace PhonePlayer
             string pattern;
             if (s_kindLevels.TryGetValue(name, out pattern))
             {
-                level.WaveInformations = new List<WaveInformation> { Wave(pattern), Wave("0001", pattern) };
+                level.WaveInformations = new List<WaveInformation> { Wave(pattern), Wave(pattern, "0001") };
             }
             else if (name == KunaiLevel)
             {
@@ -120,7 +120,7 @@ namespace PhonePlayer
                     e.FillGauge = Add<MeshRenderer>(Obj("FillGauge", e.transform));
                     e.ShieldFX = new[] { Particles("MageShield", e.transform) };
                     e.Pentacle = Pentacle(e.transform);
-                }), new Vector3(0f, 135f, 0f), Quaternion.identity).GetComponent<EnemyMage>();
+                }), new Vector3(0f, 104f, 0f), Quaternion.identity).GetComponent<EnemyMage>();
             }
         }
 

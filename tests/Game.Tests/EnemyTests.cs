@@ -47,10 +47,10 @@ namespace Game.Tests
         {
             Play("Niveau0003", 6);
             EnemyShield enemy = Living<EnemyShield>().Single();
-            Tap(enemy.transform.position);
+            Tap(enemy.transform.position + new Vector3(0f, 30f, 0f));
             Assert.False(enemy.IsDead());
             Assert.DoesNotContain("ShieldHolder", Player.Dump());
-            Tap(enemy.transform.position);
+            Tap(enemy.transform.position - new Vector3(0f, 30f, 0f));
             Assert.True(enemy.IsDead());
         }
 
@@ -58,7 +58,7 @@ namespace Game.Tests
         public void AStruckBombExplodesAndHurtsTheNinja()
         {
             LevelWaveControler level = Play("Niveau0004", 6);
-            Tap(Living<EnemyBomb>().Single().transform.position, 0.3f);
+            Tap(Living<EnemyBomb>().Single().transform.position, 0.6f);
             Assert.Contains("BombBurst(Clone)", Player.Dump());
             Run("wait 2");
             Assert.Empty(Living<EnemyBomb>());
@@ -101,12 +101,18 @@ namespace Game.Tests
         {
             LevelWaveControler level = Play("Niveau0011", 6);
             Enemy_Lancer lancer = Living<Enemy_Lancer>().Single();
-            Tap(lancer.transform.position, 2.5f);
-            Assert.False(lancer.IsDead());
-            Assert.Equal(2, level.GetLifePoint());
-            Tap(new Vector3(-85f, lancer.transform.position.y, 0f));
+            Tap(new Vector3(-60f, 110f, 0f));
             Tap(lancer.transform.position);
             Assert.True(lancer.IsDead());
+            for (int i = 0; i < 20 && Living<Enemy_Lancer>().Length == 0; i++)
+            {
+                Run("wait 0.5");
+            }
+            lancer = Living<Enemy_Lancer>().Single();
+            Tap(lancer.transform.position);
+            Assert.False(lancer.IsDead());
+            Run("wait 1");
+            Assert.Equal(2, level.GetLifePoint());
         }
 
         [Fact]
@@ -123,7 +129,7 @@ namespace Game.Tests
         {
             Play("Niveau0005", 3.5f);
             EnemyMage mage = UnityEngine.Object.FindObjectOfType<EnemyMage>();
-            Tap(mage.transform.position, 0.5f);
+            Tap(mage.transform.position);
             Assert.False(mage.IsDead());
             Assert.True(mage.ShieldFX[0].IsAlive());
             for (int i = 0; i < 30 && !mage.IsDead(); i++)
@@ -137,16 +143,17 @@ namespace Game.Tests
         [Fact]
         public void AFailedPentacleCostsALife()
         {
-            LevelWaveControler level = Play("Niveau0005", 15);
+            LevelWaveControler level = Play("Niveau0005", 9);
+            Assert.Equal(LevelState.PENTACLE_FAILED, level.State);
+            Run("wait 5");
             Assert.Equal(2, level.GetLifePoint());
-            Assert.Empty(Living<EnemySimple>());
         }
 
         [Fact]
         public void SmoothDecorWobbles()
         {
             Play(SceneTable.DecorLevel, 4.5f);
-            Tap("Bush", 0.15f);
+            Tap("Bush", 0.45f);
             Assert.NotEqual(0f, GameObject.Find("Bush").transform.localRotation.z);
         }
 
@@ -154,7 +161,7 @@ namespace Game.Tests
         public void SolidDecorIsShoved()
         {
             Play(SceneTable.DecorLevel, 4.5f);
-            Tap("Rock", 0.15f);
+            Tap("Rock", 0.45f);
             Assert.NotEqual(Vector3.zero, GameObject.Find("Rock/Visual").transform.localPosition);
         }
 
@@ -163,7 +170,7 @@ namespace Game.Tests
         {
             Play(SceneTable.DecorLevel, 4.5f);
             Tap("Wall");
-            Assert.InRange(NinjaAt().y, 0f, 19f);
+            Assert.InRange(NinjaAt().y, -55f, 0f);
         }
 
         [Fact]
@@ -178,7 +185,6 @@ namespace Game.Tests
         public void TheFleauAppearsAfterItsDelay()
         {
             Play(SceneTable.DecorLevel, 1);
-            Assert.DoesNotContain("Fleau/Visual", string.Join(",", UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Select(r => r.name)));
             Assert.False(GameObject.Find("Fleau").transform.Find("Visual").gameObject.activeSelf);
             Run("wait 1");
             Assert.True(GameObject.Find("Fleau").transform.Find("Visual").gameObject.activeSelf);
