@@ -277,29 +277,13 @@ namespace PhonePlayer
         /// </summary>
         private static List<Pattern> BossPatterns(EnemiesLoader loader)
         {
-            List<Pattern> patterns = new List<Pattern>();
             LevelWaveControler level = Object.FindObjectOfType<LevelWaveControler>();
             if (level == null || level.LevelType != LevelType.Boss)
             {
-                return patterns;
+                return new List<Pattern>();
             }
             loader.Infos.Add(new EnemyLoadInfo { ID = BarrelID, EnemyPrefab = Barrel() });
-            foreach ((string number, (int id, float x, float y)[] enemies) in s_bossPatterns)
-            {
-                PatternInfo info = null;
-                Engine.Prefab("Pattern" + number + "_Info", go =>
-                {
-                    info = Add<PatternInfo>(go);
-                    foreach ((int id, float x, float y) in enemies)
-                    {
-                        GameObject marker = Obj("EnemyInfo", go.transform);
-                        marker.transform.localPosition = new Vector3(x, y, 0f);
-                        Add<EnemyInfo>(marker).EnemyID = id;
-                    }
-                });
-                patterns.Add(new Pattern { Infos = info, PatternName = number });
-            }
-            return patterns;
+            return Patterns(s_bossPatterns);
         }
     }
 }

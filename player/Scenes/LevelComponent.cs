@@ -76,8 +76,19 @@ namespace PhonePlayer
                     fx.AddComponent<Animator>().AddEvent("Close", 0.3f, "Deactivate");
                 });
             });
+            List<Pattern> patterns = Patterns(s_patterns.Concat(s_kindPatterns));
+            patterns.AddRange(BossPatterns(loader));
+            Add<WaveManager>(Obj("WaveManager", null, "WaveControler")).Patterns = patterns;
+            LevelUi();
+        }
+
+        /// <summary>
+        /// One PatternInfo prefab a pattern, with an EnemyInfo marker for each enemy ID at its place.
+        /// </summary>
+        private static List<Pattern> Patterns(IEnumerable<(string, (int, float, float)[])> table)
+        {
             List<Pattern> patterns = new List<Pattern>();
-            foreach ((string number, (int id, float x, float y)[] enemies) in s_patterns.Concat(s_kindPatterns))
+            foreach ((string number, (int id, float x, float y)[] enemies) in table)
             {
                 PatternInfo info = null;
                 Engine.Prefab("Pattern" + number + "_Info", go =>
@@ -92,9 +103,7 @@ namespace PhonePlayer
                 });
                 patterns.Add(new Pattern { Infos = info, PatternName = number });
             }
-            patterns.AddRange(BossPatterns(loader));
-            Add<WaveManager>(Obj("WaveManager", null, "WaveControler")).Patterns = patterns;
-            LevelUi();
+            return patterns;
         }
 
         private static void LevelUi()
