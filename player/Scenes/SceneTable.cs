@@ -87,13 +87,6 @@ namespace PhonePlayer
             return button;
         }
 
-        private static Toggle Switch(string name, Transform parent, UnityAction<bool> onChange)
-        {
-            Toggle toggle = Add<Toggle>(Picture(name, parent).gameObject);
-            toggle.onValueChanged.AddListener(onChange);
-            return toggle;
-        }
-
         private static Sprite Sprite(string name)
         {
             return Resources.Load<Sprite>("Sprites/" + name);

@@ -69,18 +69,12 @@ namespace GooglePlayGames.BasicApi
     public enum ResponseStatus
     {
         Success = 1,
-        SuccessWithStale = 2,
-        LicenseCheckFailed = -1,
-        InternalError = -2,
-        NotAuthorized = -3,
-        VersionUpdateRequired = -4,
-        Timeout = -5
+        InternalError = -2
     }
 
     public enum DataSource
     {
-        ReadCacheOrNetwork,
-        ReadNetworkOnly
+        ReadCacheOrNetwork
     }
 
     public struct PlayGamesClientConfiguration
