@@ -146,6 +146,8 @@ public class NotificationManager
         {
             CollectionRoot root = obj.GetComponent<CollectionRoot>();
             NinjaVisualUI visualUi = root.NinjaPanel.GetFirstReachableSkin();
+            if (visualUi == null)
+                return;
 
             // Gold still missing for the first reachable skin; zero or negative means the skin can
             // already be bought, which also passes the check. Example: a price of 5000 and a score

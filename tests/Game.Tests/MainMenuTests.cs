@@ -93,6 +93,14 @@ namespace Game.Tests
             UnityEngine.StandIn.Engine.Log.Clear();
             Run("quit");
             Assert.True(Logged("LocalNotification.SetNotification(0"));
+
+            // On the map, with more souls than any skin costs: no skin reminder, the daily one still.
+            Start();
+            SaveManager.Save("Niveau0001", 3, 100);
+            Run("click CheatScoreButton", "click StoryButton", "wait 2");
+            UnityEngine.StandIn.Engine.Log.Clear();
+            Run("pause");
+            Assert.True(Logged("LocalNotification.SetNotification(0"));
         }
     }
 }
