@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace PhonePlayer
 {
@@ -139,6 +140,10 @@ namespace PhonePlayer
             Options options = Add<Options>(Ui("Options", r));
             options.BottomRibbon = Ui("BottomRibbon", options.transform);
             options.SubButtons = Ui("SubButtons", options.transform);
+            Button retry = Press("RetryButton", options.SubButtons.transform, null);
+            options.RetryButton = Add<LoadSceneAds>(retry.gameObject);
+            options.RetryButton.Fader = ui.Fader.gameObject;
+            retry.onClick.AddListener(options.RetryButton.OnClic);
             options.Fader = Picture("PauseFader", options.transform);
             options.Pause = Ui("Pause", options.transform);
             options.Pause.SetActive(false);

@@ -130,6 +130,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RetryFromThePauseMenuStartsTheLevelAgainWithFullLives()
+        {
+            Start();
+            LevelWaveControler level = Play(21);
+            Assert.Equal(2, level.GetLifePoint());
+            Run("click PauseButton", "wait 0.5", "click RetryButton", "wait 1");
+            LevelWaveControler again = UnityEngine.Object.FindObjectOfType<LevelWaveControler>();
+            Assert.NotSame(level, again);
+            Assert.Equal("Niveau0002", SceneManager.GetActiveScene().name);
+            Assert.Equal(3, again.GetLifePoint());
+        }
+
+        [Fact]
         public void TheNinjaWearsTheEquippedSkinAndHitEffect()
         {
             Start();
