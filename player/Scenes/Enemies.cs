@@ -15,6 +15,15 @@ namespace PhonePlayer
             ["Niveau0009"] = "0104", ["Niveau0011"] = "0105", ["Niveau0012"] = "0106",
         };
 
+        /// <summary>
+        /// The achievement that counts the kills of each enemy kind (2 to 8, the collection's enemies 002 to 008).
+        /// </summary>
+        private static readonly Dictionary<string, int> s_kindAchievements = new Dictionary<string, int>
+        {
+            ["EnemyShield"] = 2, ["EnemyBomb"] = 3, ["EnemySpectre"] = 4, ["EnemiesDigger"] = 5,
+            ["Enemy_Lancer"] = 6, ["EnemiesGrave"] = 7, ["EnemyMage"] = 8,
+        };
+
         public const string DecorLevel = "Niveau0013";
         public const string KunaiLevel = "Niveau0014";
 

@@ -51,6 +51,7 @@ namespace PhonePlayer
                 enemy.Speed = 25f;
                 enemy.Skippable = false;
                 enemy.FXRoot = go.transform;
+                s_kindAchievements.TryGetValue(name, out enemy.NindashAchievementID);
                 more?.Invoke(enemy);
             });
         }

@@ -38,6 +38,7 @@ namespace PhonePlayer
                 tuto.Pointer.Add(pointer);
             }
             tuto.MobPresentateur = Add<PresentMob>(Obj("MobPresentateur"));
+            tuto.MobPresentateur.IlluId = 1;
             tuto.Boss = Boss01();
             tuto.Boss.IsTuto = true;
             return true;

@@ -43,7 +43,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheShieldBreaksAtTheFirstStrikeAndTheSecondKills()
+        public void TheShieldBreaksAtTheFirstStrikeAndTheSecondKillsAndCountsItsAchievement()
         {
             Play("Niveau0003", 6);
             EnemyShield enemy = Living<EnemyShield>().Single();
@@ -52,6 +52,8 @@ namespace Game.Tests
             Assert.DoesNotContain("ShieldHolder", Player.Dump());
             Tap(enemy.transform.position - new Vector3(0f, 30f, 0f));
             Assert.True(enemy.IsDead());
+            Run("wait 1");
+            Assert.Equal(1, SaveManager.GetAchievements()[2].CurentValue);
         }
 
         [Fact]
