@@ -1,6 +1,6 @@
 // Stand-in for Google Play Games (GooglePlayGames.PlayGamesPlatform, PlayGamesUserProfile): the
-// platform signs in through UnityEngine.Social's local user, logs UI requests and gives the
-// saved-games client (see SavedGame.cs).
+// platform signs in through UnityEngine.Social's local user, shows a leaderboard through its kept
+// scores and gives the saved-games client (see SavedGame.cs).
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine.SocialPlatforms;
@@ -45,6 +45,7 @@ namespace GooglePlayGames
         public void ShowLeaderboardUI(string leaderboardId)
         {
             Engine.Write("GooglePlayGames: ShowLeaderboardUI '" + leaderboardId + "'");
+            UnityEngine.Social.ShowBoard(leaderboardId);
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Social, the active social platform: a local signed-in user, best
 // scores kept per leaderboard and user in <persistentDataPath>/social-scores.txt (one line each:
-// leaderboard, user, value, date, tab-separated) and ranked by LoadScores, highest first.
+// leaderboard, user, value, date, tab-separated), ranked by LoadScores, highest first, and printed
+// by the leaderboard screen.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -53,11 +54,7 @@ namespace UnityEngine
         /// <summary>Gives the board's scores, highest first, each ranked 1 + the number of higher scores.</summary>
         public static void LoadScores(string board, Action<IScore[]> callback)
         {
-            List<Score> scores = s_localUser.authenticated
-                ? ReadScores().Where(s => s.leaderboardID == board).ToList() : new List<Score>();
-            IScore[] ranked = scores.OrderByDescending(s => s.value).ThenBy(s => s.date)
-                .Select(s => (IScore)new Score(board, s.value, s.userID, s.date, 1 + scores.Count(o => o.value > s.value)))
-                .ToArray();
+            IScore[] ranked = Ranked(board);
             Engine.Write("Social: LoadScores '" + board + "' " + ranked.Length + " scores");
             if (callback != null)
             {
@@ -65,9 +62,36 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The leaderboard screen: every board kept, each with its ranked scores.</summary>
         public static void ShowLeaderboardUI()
         {
             Engine.Write("Social: ShowLeaderboardUI");
+            List<string> boards = ReadScores().Select(s => s.leaderboardID).Distinct().OrderBy(b => b, StringComparer.Ordinal).ToList();
+            if (boards.Count == 0)
+            {
+                Engine.Write("Social: no scores kept");
+            }
+            boards.ForEach(ShowBoard);
+        }
+
+        /// <summary>One board as the leaderboard screen shows it: rank, player and score, best first.</summary>
+        internal static void ShowBoard(string board)
+        {
+            IScore[] ranked = Ranked(board);
+            Engine.Write("Leaderboard '" + board + "'" + (ranked.Length == 0 ? ": no scores" : ""));
+            foreach (IScore score in ranked)
+            {
+                Engine.Write("  " + score.rank + ". " + score.userID + " " + score.formattedValue);
+            }
+        }
+
+        private static IScore[] Ranked(string board)
+        {
+            List<Score> scores = s_localUser.authenticated
+                ? ReadScores().Where(s => s.leaderboardID == board).ToList() : new List<Score>();
+            return scores.OrderByDescending(s => s.value).ThenBy(s => s.date)
+                .Select(s => (IScore)new Score(board, s.value, s.userID, s.date, 1 + scores.Count(o => o.value > s.value)))
+                .ToArray();
         }
 
         private static List<Score> ReadScores()

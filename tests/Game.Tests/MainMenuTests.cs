@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -80,6 +81,17 @@ namespace Game.Tests
             Assert.Equal(Vector3.one, GameObject.Find("TipsRoot").transform.localScale);
             Run("click OtherGameButton");
             Assert.True(Logged("OpenURL market://details?id="));
+        }
+
+        [Fact]
+        public void TheLeaderboardButtonShowsTheKeptBoardsWithTheirRankedScores()
+        {
+            Start();
+            SaveManager.ReportToLeaderboard("Niveau0003", 90);
+            SaveManager.ReportToLeaderboard("Niveau0002", 156);
+            Run("wait 2", "click LeaderButton");
+            Assert.Equal(new[] { "Social: ShowLeaderboardUI", "Leaderboard 'leaderboard_level_02'", "  1. local_player 156",
+                "Leaderboard 'leaderboard_level_03'", "  1. local_player 90" }, UnityEngine.StandIn.Engine.Log.SkipWhile(line => !line.StartsWith("Social: Show")).Take(5));
         }
 
         [Fact]
