@@ -31,8 +31,10 @@ namespace Game.Tests
         public void TheNotificationScreenAsksThePermissionPushesAndCancels()
         {
             StartAt("NotificationTest");
-            Run("click GrantAudioButton", "click PushNotifButton");
+            Run("click GrantAudioButton");
             Assert.True(Logged("PermissionGranter.grantPermission(\"We need Audio\""));
+            Assert.Contains("StatusText \"Permission granted !\nandroid.permission.RECORD_AUDIO\"", Player.Dump());
+            Run("click PushNotifButton");
             Assert.True(Logged("LocalNotification.SetNotification(0, "));
             Assert.Contains("StatusText \"Notif Pushed\"", Player.Dump());
             Run("click CancelNotifButton");
@@ -53,23 +55,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AScreenshotIsHandedOverAndIdsCountOnAcrossARestart()
+        public void AScreenshotIsShownAndIdsCountOnAcrossARestart()
         {
             StartAt("Developer");
-            Texture2D shot = null;
-            UnityEngine.Object.FindObjectOfType<SA_ScreenShotMaker>().OnScreenshotReady = texture => shot = texture;
-            Run("click ScreenshotButton");
-            Assert.Equal(1920, shot.height);
-            Assert.Equal(1, SA_IdFactory.NextId);
-            Assert.Equal(2, SA_IdFactory.NextId);
+            Run("click ScreenshotButton", "wait 0.1", "click NextIdButton", "click NextIdButton");
+            Assert.Contains("ScreenshotText \"Screenshot 1080 x 1920\"", Player.Dump());
+            Assert.Matches("IdText \"2 [A-Z0-9]{8}\"", Player.Dump());
             Run("quit");
             StartAt("Developer");
-            Assert.Equal(3, SA_IdFactory.NextId);
-            Assert.Matches("^[A-Z0-9]{8}$", SA_IdFactory.RandomString);
+            Run("click NextIdButton");
+            Assert.Matches("IdText \"3 [A-Z0-9]{8}\"", Player.Dump());
         }
 
         [Fact]
-        public void TheTextureLoaderDownloadsAnImageFromThisMachine()
+        public void TheTextureLoaderShowsAnImageFromThisMachineOrThatTheDownloadFailed()
         {
             Texture2D image = new Texture2D(3, 2);
             image.SetPixel(2, 1, Color.red);
@@ -93,6 +92,9 @@ namespace Game.Tests
             server.Stop();
             Assert.Equal(3, loaded.width);
             Assert.Equal(Color.red, loaded.GetPixel(2, 1));
+            Assert.Contains("TextureText \"Texture 3 x 2\"", Player.Dump());
+            Run("click LoadTextureButton", "wait 5");
+            Assert.Contains("TextureText \"Download failed\"", Player.Dump());
         }
     }
 }
