@@ -96,7 +96,13 @@ namespace PhonePlayer
                     Pointer(null, false);
                     break;
                 case "key":
-                    Engine.SetKey(Enum.Parse<KeyCode>(words[1], true), words[2] == "down");
+                    KeyCode key;
+                    if (!Enum.TryParse(words[1], true, out key))
+                    {
+                        Console.WriteLine("no key named " + words[1]);
+                        break;
+                    }
+                    Engine.SetKey(key, words[2] == "down");
                     Engine.Frame();
                     break;
                 case "dump":
@@ -121,15 +127,15 @@ namespace PhonePlayer
         }
 
         /// <summary>
-        /// Presses the active Button or Toggle named NAME (or whose path ends with NAME), then
-        /// runs a frame.
+        /// Presses the active Button or Toggle named NAME (or whose path ends with NAME), unless a
+        /// Canvas above it is switched off, then runs a frame.
         /// </summary>
         public void Click(string name)
         {
             Selectable target = null;
             foreach (Selectable selectable in UnityEngine.Object.FindObjectsOfType<Selectable>())
             {
-                if ((selectable is Button || selectable is Toggle) && Matches(selectable.transform, name))
+                if ((selectable is Button || selectable is Toggle) && Matches(selectable.transform, name) && !Hidden(selectable.transform))
                 {
                     target = selectable;
                 }
@@ -161,6 +167,22 @@ namespace PhonePlayer
                 }
             }
             Engine.Frame();
+        }
+
+        /// <summary>
+        /// True when the object's own Canvas or one above it is switched off: none of it is on the screen.
+        /// </summary>
+        private static bool Hidden(Transform transform)
+        {
+            for (; transform != null; transform = transform.parent)
+            {
+                Canvas canvas = transform.GetComponent<Canvas>();
+                if (canvas != null && !canvas.enabled)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private void Pointer(string[] words, bool down)
