@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 
 namespace PhonePlayer
 {
@@ -141,10 +140,7 @@ namespace PhonePlayer
             Options options = Add<Options>(Ui("Options", r));
             options.BottomRibbon = Ui("BottomRibbon", options.transform);
             options.SubButtons = Ui("SubButtons", options.transform);
-            Button retry = Press("RetryButton", options.SubButtons.transform, null);
-            options.RetryButton = Add<LoadSceneAds>(retry.gameObject);
-            options.RetryButton.Fader = ui.Fader.gameObject;
-            retry.onClick.AddListener(options.RetryButton.OnClic);
+            options.RetryButton = LoadButton("RetryButton", options.SubButtons.transform, ui.Fader.gameObject);
             options.Fader = Picture("PauseFader", options.transform);
             options.Pause = Ui("Pause", options.transform);
             options.Pause.SetActive(false);

@@ -87,6 +87,18 @@ namespace PhonePlayer
             return button;
         }
 
+        /// <summary>
+        /// A button that loads a scene through LoadSceneAds, fading FADER in first.
+        /// </summary>
+        private static LoadSceneAds LoadButton(string name, Transform parent, GameObject fader)
+        {
+            Button button = Press(name, parent, null);
+            LoadSceneAds load = Add<LoadSceneAds>(button.gameObject);
+            load.Fader = fader;
+            button.onClick.AddListener(load.OnClic);
+            return load;
+        }
+
         private static Sprite Sprite(string name)
         {
             return Resources.Load<Sprite>("Sprites/" + name);

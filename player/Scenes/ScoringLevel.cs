@@ -49,15 +49,8 @@ namespace PhonePlayer
             next.onClick.AddListener(scoring.NextButton.OnClic);
             scoring.NextPicto = Picture("NextPicto", next.transform);
             scoring.HomePicto = Sprite("HomePicto");
-            Button retry = Press("RetryButton", buttons, null);
-            scoring.RetryButton = Add<LoadSceneAds>(retry.gameObject);
-            scoring.RetryButton.Fader = scoring.Fader.gameObject;
-            retry.onClick.AddListener(scoring.RetryButton.OnClic);
-            Button home = Press("HomeButton", buttons, null);
-            LoadSceneAds toMap = Add<LoadSceneAds>(home.gameObject);
-            toMap.Fader = scoring.Fader.gameObject;
-            toMap.SceneToLoad = "StorySelection";
-            home.onClick.AddListener(toMap.OnClic);
+            scoring.RetryButton = LoadButton("RetryButton", buttons, scoring.Fader.gameObject);
+            LoadButton("HomeButton", buttons, scoring.Fader.gameObject).SceneToLoad = "StorySelection";
 
             Button ad = Press("AdButton", root, null);
             PlayAddButton adButton = Add<PlayAddButton>(ad.gameObject);
