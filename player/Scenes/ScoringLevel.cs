@@ -9,7 +9,7 @@ namespace PhonePlayer
         /// <summary>
         /// The results, loaded additively by the level (tag "ChainLevel"): level number, score,
         /// best score, medals, the souls counter, the ad button, next, retry and home, and the
-        /// leaderboard rank.
+        /// leaderboard rank with the button that opens the level's board.
         /// </summary>
         private static void BuildScoringLevel(GamePlayer player)
         {
@@ -65,6 +65,7 @@ namespace PhonePlayer
             LeaderBoardRoot rank = Add<LeaderBoardRoot>(Ui("LeaderBoardRoot", top.transform));
             rank.RankLabel = Label("RankLabel", rank.transform);
             rank.ShurikenLabel = Label("ShurikenLabel", rank.transform);
+            Press("LeaderboardButton", rank.transform, rank.ShowLeaderbord);
         }
     }
 }

@@ -94,6 +94,7 @@ namespace PhonePlayer
             Counter("SoulsCount", ui, SaveInfoEnum.Souls);
             Counter("ShurikenCount", ui, SaveInfoEnum.Shuriken);
             Counter("FlowerCount", ui, SaveInfoEnum.flowers);
+            Press("UnlockAllButton", ui, story.UnlockAll);
 
             StoryOptionRoot ribbon = Add<StoryOptionRoot>(Ui("StoryOptionRoot", ui));
             ribbon.Ribbon = Ui("Ribbon", ribbon.transform);

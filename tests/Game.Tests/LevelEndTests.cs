@@ -61,7 +61,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ResultsShowAndSaveTheScoreAndRank()
+        public void ResultsShowAndSaveTheScoreAndRankAndOpenTheLevelsBoard()
         {
             Play(1, 1, 1);
             Win();
@@ -73,6 +73,8 @@ namespace Game.Tests
             Assert.True(Shows("RankLabel \"1\""));
             Assert.True(Logged("Social: ReportScore " + score + " to 'leaderboard_level_02' accepted"));
             Assert.True(Logged("Analytics: level_complete 2 {score=" + score + "}"));
+            Run("click LeaderboardButton");
+            Assert.Equal(new[] { "Leaderboard 'leaderboard_level_02'", "  1. local_player " + score }, UnityEngine.StandIn.Engine.Log.SkipWhile(line => !line.StartsWith("Leaderboard '")).Take(2));
             Run("click NextButton", "wait 4");
             Assert.Equal(1f, GameObject.Find("Niveau0002/ShurikenRoot/Shuriken3").GetComponent<SpriteRenderer>().color.a);
         }

@@ -153,6 +153,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UnlockAllSavesTheNextFourteenLevelsAndGivesSoulsFlowersAndSkins()
+        {
+            Map(1);
+            Run("click UnlockAllButton", "wait 2");
+            Assert.Equal(3, SaveManager.GetInformation("Niveau0015").StarCount);
+            Assert.Null(SaveManager.GetInformation("Niveau0016_boss"));
+            Assert.Equal(100000, SaveManager.CurrentScoreCount());
+            Assert.True(SaveManager.HasSkin("Skin122"));
+            Assert.True(Shows("Count \"1000\""));
+        }
+
+        [Fact]
         public void CountersShowTheSavedSoulsShurikensAndFlowers()
         {
             Start();
