@@ -32,7 +32,7 @@ namespace Game.Tests
             Run("click PreviousButton", "wait 1", "tap 420 1230", "wait 1", "click GoButton", "wait 4");
         }
 
-        private bool Shows(string pattern)
+        private new bool Shows(string pattern)
         {
             return Regex.IsMatch(Player.Dump(), pattern);
         }

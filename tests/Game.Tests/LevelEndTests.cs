@@ -55,11 +55,6 @@ namespace Game.Tests
             Run("wait 70");
         }
 
-        private bool Shows(string line)
-        {
-            return Player.Dump().Split('\n').Any(l => l.Trim() == line);
-        }
-
         [Fact]
         public void ResultsShowAndSaveTheScoreAndRankAndOpenTheLevelsBoard()
         {

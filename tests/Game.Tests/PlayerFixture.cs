@@ -38,6 +38,14 @@ namespace Game.Tests
             return Engine.Log.Any(line => line.Contains(text));
         }
 
+        /// <summary>
+        /// Whether a line of the dump of the open scenes is LINE.
+        /// </summary>
+        protected bool Shows(string line)
+        {
+            return Player.Dump().Split('\n').Any(l => l.Trim() == line);
+        }
+
         public void Dispose()
         {
             Engine.Reset();

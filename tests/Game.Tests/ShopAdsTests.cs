@@ -14,11 +14,6 @@ namespace Game.Tests
     {
         private static readonly string[] PackSkins = { "Skin111", "Skin002", "Skin103", "Skin108" };
 
-        private bool Shows(string line)
-        {
-            return Player.Dump().Split('\n').Any(l => l.Trim() == line);
-        }
-
         [Fact]
         public void TheStarterPackShowsItsPriceAndTheStoreAnswersUnpaid()
         {

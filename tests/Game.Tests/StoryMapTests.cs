@@ -30,11 +30,6 @@ namespace Game.Tests
             return "tap " + (180 + 240 * (k % 4)) + " " + (1590 - 360 * (k / 4));
         }
 
-        private bool Shows(string line)
-        {
-            return Player.Dump().Split('\n').Any(l => l.Trim() == line);
-        }
-
         private static float Alpha(string path)
         {
             return GameObject.Find(path).GetComponent<SpriteRenderer>().color.a;
