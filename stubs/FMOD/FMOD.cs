@@ -1,5 +1,5 @@
 // Stand-in for the FMOD Studio audio engine (FMOD.Studio event instances and buses): an audio
-// device that plays nothing, logs each event played, started or stopped with its path, and keeps
+// device that plays nothing, logs each event played, started, stopped or released with its path, and keeps
 // bus mute states and event parameters.
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -59,6 +59,12 @@ namespace FMOD.Studio
                 Engine.Write("FMOD: stop " + Path);
             }
             m_state = PLAYBACK_STATE.STOPPED;
+            return RESULT.OK;
+        }
+
+        public RESULT release()
+        {
+            Engine.Write("FMOD: release " + Path);
             return RESULT.OK;
         }
 
