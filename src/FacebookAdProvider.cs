@@ -9,7 +9,7 @@ public class FacebookAdProvider : MonoBehaviour, IAdProvider {
     AudienceNetwork.RewardedVideoAd rewardedVideoAd;
 
     private bool isRewardedLoaded = false, isinterstitialLoaded = false;
-    bool didClose = false;
+    bool didClose = false, didComplete = false;
 
     private Action _onVideoViewEvent;
     private Action _onAdFailedOrSkipEvent;
@@ -46,14 +46,19 @@ public class FacebookAdProvider : MonoBehaviour, IAdProvider {
             
         Debug.Log("Facebook: Try Load Rewarded");
         
-        // Every load builds a new ad object and replaces the previous one along with its
+        // Every load builds a new ad object and replaces the previous one, disposed, along with its
         // callbacks.
+        if (rewardedVideoAd != null)
+        {
+            rewardedVideoAd.Dispose();
+        }
         rewardedVideoAd = new AudienceNetwork.RewardedVideoAd(RewardedID);
         rewardedVideoAd.Register(this.gameObject);
         rewardedVideoAd.RewardedVideoAdDidLoad = delegate() {
             Debug.Log("RewardedVideo ad loaded.");
             isRewardedLoaded = true;
             didClose = false;
+            didComplete = false;
         };
 
         rewardedVideoAd.RewardedVideoAdDidFailWithError = delegate(string error) {
@@ -69,22 +74,27 @@ public class FacebookAdProvider : MonoBehaviour, IAdProvider {
 
         };
 
+        rewardedVideoAd.RewardedVideoAdComplete = delegate() {
+            Debug.Log("RewardedVideo ad completed.");
+            didComplete = true;
+        };
+
         rewardedVideoAd.RewardedVideoAdDidSucceed = delegate() {
             Debug.Log("Rewarded video ad validated by server");
-            // Runs the success callback after validation by the server.
-            _onVideoViewEvent.Invoke();
+            // A view validated by the server counts as watched; the close runs the success callback.
+            didComplete = true;
         };
 
         rewardedVideoAd.RewardedVideoAdDidFail = delegate() {
             Debug.Log("Rewarded video ad not validated, or no response from server");
-              _onAdFailedOrSkipEvent.Invoke();
+              didComplete = false;
         };
 
         rewardedVideoAd.RewardedVideoAdDidClose = delegate()
         {
-            // The success callback also runs on close, so a caller can receive it twice for one
-            // view.
-            _onVideoViewEvent.Invoke();
+            // The success callback runs once, on close, for a view watched to its end; a skipped
+            // view runs the fail or skip callback.
+            (didComplete ? _onVideoViewEvent : _onAdFailedOrSkipEvent).Invoke();
             Debug.Log("Rewarded video ad did close.");
             didClose = true;
             // Clearing the flag lets IsAdAvailable request a new ad once the 30 seconds have
@@ -126,6 +136,9 @@ public class FacebookAdProvider : MonoBehaviour, IAdProvider {
     {
         m_lastServerRequest = Time.realtimeSinceStartup;
 
+        if (interstitialAd != null) {
+            interstitialAd.Dispose();
+        }
         interstitialAd = new AudienceNetwork.InterstitialAd(InterstitialID);
         interstitialAd.Register(this.gameObject);
         interstitialAd.InterstitialAdDidLoad = delegate () {

@@ -1,5 +1,5 @@
 // Stand-in for Facebook Audience Network ads (AudienceNetwork.RewardedVideoAd, InterstitialAd):
-// an ad loads at once and, when shown, plays to its end and closes. Server-side reward
+// an ad loads at once and, when shown, plays to its end (a rewarded video says it completed) and closes. Server-side reward
 // validation (DidSucceed/DidFail) needs reward data, which these ads are not given, so it never runs.
 using System;
 using UnityEngine;
@@ -47,6 +47,7 @@ namespace AudienceNetwork
             m_loaded = false;
             Engine.Write("AudienceNetwork: " + m_kind + " " + PlacementId + " shown to the end and closed");
             Invoke(WillLogImpression);
+            Invoke(DidComplete);
             Invoke(DidClose);
             return true;
         }
@@ -59,6 +60,7 @@ namespace AudienceNetwork
         protected abstract Action DidLoad { get; }
         protected abstract Action WillLogImpression { get; }
         protected abstract Action DidClose { get; }
+        protected virtual Action DidComplete { get { return null; } }
 
         private static void Invoke(Action callback)
         {
@@ -75,6 +77,7 @@ namespace AudienceNetwork
         public Action<string> RewardedVideoAdDidFailWithError;
         public Action RewardedVideoAdWillLogImpression;
         public Action RewardedVideoAdDidClick;
+        public Action RewardedVideoAdComplete;
         public Action RewardedVideoAdDidSucceed;
         public Action RewardedVideoAdDidFail;
         public Action RewardedVideoAdDidClose;
@@ -87,6 +90,7 @@ namespace AudienceNetwork
         protected override Action DidLoad { get { return RewardedVideoAdDidLoad; } }
         protected override Action WillLogImpression { get { return RewardedVideoAdWillLogImpression; } }
         protected override Action DidClose { get { return RewardedVideoAdDidClose; } }
+        protected override Action DidComplete { get { return RewardedVideoAdComplete; } }
     }
 
     public class InterstitialAd : AdBase
