@@ -2,12 +2,12 @@
  * Schedules the game's local reminders: at most one about a skin the player can nearly afford and
  * one about the daily gift, each in one of three randomly chosen wordings. Both entry points first
  * copy the PlayerPrefs-backed settings and the saved id count into static fields, and the thread
- * variant then queues the work on the thread pool. A run cancels ids 0 through the previous count,
+ * variant then hands the work to MainThread, as the engine's calls it makes run only on the main
+ * thread. A run cancels ids 0 through the previous count,
  * posts new notifications with ids counting up from 0, then stores the new count through
  * SetCurentId, which also clears the busy flag.
  */
 using System;
-using System.Threading;
 using UnityEngine;
 
 public class NotificationManager
@@ -90,7 +90,7 @@ public class NotificationManager
         PushAllowed = NotificationEnabled;
         PushSoundEnable = SoundEnabled;
         PushVibrationEnable = VibrationEnabled;
-        ThreadPool.QueueUserWorkItem(CalculateAndPushNotifOnThread);
+        MainThread.Call(() => CalculateAndPushNotifOnThread(null));
     }
 
     private static void CalculateAndPushNotifOnThread(object state)
