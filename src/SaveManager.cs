@@ -478,15 +478,15 @@ public class SaveManager
 
 	public static void UpdateAchievementValue(int id, int value)
 	{
+		if (m_achievement == null)
+        {
+		    GetAchievements();
+        }
 	    if(!m_achievement.ContainsKey(id))
 	    {
             Debug.LogError("Entry not found: " + id);
 	        return;
 	    }
-		if (m_achievement == null)
-        {
-		    GetAchievements();
-        }
 
         m_achievement[id].CurentValue += value;
 
