@@ -1,6 +1,6 @@
 /*
  * Base class that gives each MonoBehaviour subclass one instance, found or created on first
- * access. A static flag, set on destroy or quit, stops Instance from creating new objects during
+ * access. A static flag, set on quit, stops Instance from creating new objects during
  * shutdown.
  */
 using System;
@@ -26,8 +26,8 @@ public abstract class SA_Singleton<T> : MonoBehaviour where T : MonoBehaviour {
         get
         {
 
-            // Once any instance has been destroyed or the application is quitting, this returns
-            // null instead of creating a fresh object.
+            // Once the application is quitting, this returns null instead of creating a fresh
+            // object.
             if (applicationIsQuitting) {
                 return null;
             }
@@ -72,8 +72,9 @@ public abstract class SA_Singleton<T> : MonoBehaviour where T : MonoBehaviour {
 
 
     protected virtual void OnDestroy() {
-        _instance = null;
-        applicationIsQuitting = true;
+        if (_instance == this) {
+            _instance = null;
+        }
     }
 
     protected virtual void OnApplicationQuit() {

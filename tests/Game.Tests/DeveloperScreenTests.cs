@@ -68,6 +68,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheScreenshotMakerIsFoundAgainOnceTheScreenIsReloaded()
+        {
+            StartAt("Developer");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Developer");
+            Run("wait 0.1");
+            Assert.NotNull(SA_ScreenShotMaker.Instance);
+            Assert.Same(UnityEngine.Object.FindObjectOfType<SA_ScreenShotMaker>(), SA_ScreenShotMaker.Instance);
+        }
+
+        [Fact]
         public void TheTextureLoaderShowsAnImageFromThisMachineOrThatTheDownloadFailed()
         {
             Texture2D image = new Texture2D(3, 2);
