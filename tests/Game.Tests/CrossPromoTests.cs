@@ -43,10 +43,10 @@ namespace Game.Tests
             }
         }
 
-        private void Served(int intervalDays)
+        private void Served(int intervalDays, string store = "other")
         {
             m_data = "{\"IntervalDays\":" + intervalDays + ",\"Apps\":[{\"AppName\":\"Other\",\"SplashScreenUrlSquare\":\"https://promo.test/square.png\","
-                + "\"SplashScreenUrlWide\":\"https://promo.test/wide.png\",\"AndroidStoreUrl\":\"market://details?id=other\"}]}";
+                + "\"SplashScreenUrlWide\":\"https://promo.test/wide.png\",\"AndroidStoreUrl\":\"market://details?id=" + store + "\"}]}";
         }
 
         private string Splash(string url = null)
@@ -76,6 +76,15 @@ namespace Game.Tests
             Assert.Null(Splash());
             Run("quit");
             Served(2);
+            Assert.Equal("CrossPromoSplash (SelectMode)", Splash());
+        }
+
+        [Fact]
+        public void AgainWithinTheIntervalWhenOnlyTheAppsChange()
+        {
+            Splash();
+            Run("click CrossPromoSplash/CloseButton", "quit");
+            Served(3, "another");
             Assert.Equal("CrossPromoSplash (SelectMode)", Splash());
         }
 

@@ -147,8 +147,8 @@ namespace Pelnerix.CrossPromo
         /// </summary>
         public void OnClick()
         {
-            // Opens the store page of the app that was shown, then closes.
-            Application.OpenURL(_currentGameData.AndroidStoreUrl);
+            // Opens the store page of the app that was shown, for the device's platform, then closes.
+            Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? _currentGameData.IOSStoreUrl : _currentGameData.AndroidStoreUrl);
             CloseSplashScreen(PauseGameOnDisplay);
         }
 
@@ -324,8 +324,10 @@ namespace Pelnerix.CrossPromo
     }
 
     /// <summary>
-    /// One app entry from the remote JSON, filled by Newtonsoft.Json through its public fields.
+    /// One app entry from the remote JSON, filled by Newtonsoft.Json through its public fields;
+    /// serializable, so that the config's Hash covers it.
     /// </summary>
+    [Serializable]
     internal class SplashScreenGameRemoteData
     {
         public string AppName;
