@@ -9,6 +9,8 @@ using UnityEngine;
 public class SA_IdFactory {
 
     const string PP_ID_KEY = "SA_IdFactory_Key";
+    // One generator for every read: generators built in quick succession can share a time seed.
+    static readonly System.Random random = new System.Random();
 
     public static int NextId {
         get {
@@ -34,7 +36,6 @@ public class SA_IdFactory {
         get 
         {
             string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-            var random = new System.Random();
             var result = new string(Enumerable.Repeat(chars, 8)
                 .Select(s => s[random.Next(s.Length)])
                 .ToArray());
