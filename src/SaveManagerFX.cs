@@ -42,8 +42,8 @@ public class SaveManagerFX
     }
 
     /// <summary>
-    /// Reloads from prefs, then appends cloud IDs; duplicates are not filtered and nothing is
-    /// saved, so the merge stays in memory until SaveFX runs.
+    /// Reloads from prefs, then appends the cloud IDs not already owned; nothing is saved, so the
+    /// merge stays in memory until SaveFX runs.
     /// </summary>
     public static void MergeFX(string dataStringValue)
     {
@@ -57,7 +57,7 @@ public class SaveManagerFX
 
             int fxId = -1;
 
-            if (Int32.TryParse(id, out fxId))
+            if (Int32.TryParse(id, out fxId) && !m_fxOwnedIDs.Contains(fxId))
             {
                 m_fxOwnedIDs.Add(fxId);
             }
@@ -90,7 +90,7 @@ public class SaveManagerFX
     }
 
     /// <summary>
-    /// Same as MergeFX: appended without a duplicate check and not persisted here.
+    /// Same as MergeFX: IDs not already owned are appended, not persisted here.
     /// </summary>
     public static void MergeAura(string dataStringValue)
     {
@@ -104,7 +104,7 @@ public class SaveManagerFX
 
             int fxId = -1;
 
-            if (Int32.TryParse(id, out fxId))
+            if (Int32.TryParse(id, out fxId) && !m_AuraOwnedIDs.Contains(fxId))
             {
                 m_AuraOwnedIDs.Add(fxId);
             }
