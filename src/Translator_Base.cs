@@ -270,6 +270,7 @@ public class Definition : System.IComparable<Definition> {
         Key = clef;
         Trad = trad;
         Description = desc;
+        System.DateTime.TryParse(date, out Date);
     }
 
     /// <summary>
