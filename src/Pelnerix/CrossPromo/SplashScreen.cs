@@ -92,11 +92,13 @@ namespace Pelnerix.CrossPromo
             if(w.error != null) 
             {
                 Debug.Log("Error .. " + w.error);
+                w.Dispose();
                 yield break;
             }
                 
             Debug.Log("Found ... ==>" + w.text + "<==");
             var remoteDataJson = w.text;
+            w.Dispose();
             if (string.IsNullOrEmpty(remoteDataJson))
                 remoteDataJson = string.Empty;
             _remoteData = JsonConvert.DeserializeObject<SplashScreenRemoteData>(remoteDataJson);
@@ -252,6 +254,7 @@ namespace Pelnerix.CrossPromo
                 UnityWebRequest www = UnityWebRequest.Get(imagePath);
                 yield return www.Send();
                 imageData = www.downloadHandler.data;
+                www.Dispose();
             }
             else
             {

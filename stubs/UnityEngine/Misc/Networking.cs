@@ -55,6 +55,7 @@ namespace UnityEngine
         public override bool keepWaiting => !m_task.Wait(17);
         public string error => m_task.IsCompleted ? m_task.Result.error : null;
         public string text => m_task.IsCompleted ? Web.Text(m_task.Result.data) : "";
+        public void Dispose() { }
 
         /// <summary>The downloaded image decoded; bytes that aren't an image give a blank 8x8 texture.</summary>
         public Texture2D texture
@@ -94,5 +95,7 @@ namespace UnityEngine.Networking
             m_op.Finish();
             return m_op;
         }
+
+        public void Dispose() { }
     }
 }
