@@ -487,8 +487,8 @@ public class Boss01 : BaseBoss
 		List<BossWaveInformation> adequateWaves = WaveInformations.Where(p=>p.Difficulty == currentDifficulty).ToList();
 
 
-		// Picks evenly among the waves of that difficulty.
-		BossWaveInformation b = adequateWaves[(int)(Random.value *adequateWaves.Count)];
+		// Picks evenly among the waves of that difficulty; a Random.value of 1 keeps the last one.
+		BossWaveInformation b = adequateWaves[Mathf.Min((int)(Random.value *adequateWaves.Count), adequateWaves.Count - 1)];
 
 		m_currentWave = m_waveControler.CreateWaveDirect(b, WaveSpawnCenter, LevelType.Boss, 0f);
 		m_currentWave.SetLevelType(LevelType.Boss, 0f);

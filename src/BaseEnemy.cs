@@ -101,7 +101,8 @@ public class BaseEnemy : MonoBehaviour, iNinjaCollider
         // second instead of Speed, with depth sorting off, until it comes into view.
         if (ViewportPosition().y > 1.1f && BasicMoveOutScreen)
         {
-            Sorter.enabled = false;
+            if (Sorter != null)
+                Sorter.enabled = false;
             transform.position += m_myDown * dt * 30;
             return;
         }

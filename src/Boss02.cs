@@ -165,14 +165,15 @@ public class Boss02 : BaseBoss
 
     public override void Advance(float dt)
     {
-        // Walks backwards so RemoveAt keeps the earlier indices valid. A removed entry is still
-        // advanced in the same pass.
+        // Walks backwards so RemoveAt keeps the earlier indices valid. A removed entry is not
+        // advanced.
         for (int i = m_babies.Count - 1; i >= 0; i--)
         {
             var baby = m_babies[i];
             if (baby == null || !baby.gameObject.activeInHierarchy)
             {
                 m_babies.RemoveAt(i);
+                continue;
             }
             baby.Advance(dt);
         }
@@ -222,7 +223,8 @@ public class Boss02 : BaseBoss
                 {
                     // Each later pattern of a wave starts with a micro-bomb volley and a pause
                     // before its first baby: 3 seconds with bombs, 1 without.
-                    m_curentBomb = new List<Boss02_fireball>();
+                    if (m_curentBomb == null)
+                        m_curentBomb = new List<Boss02_fireball>();
                     for (int i = 0; i < MicroBombcount; i++)
                     {
                         CreateBomb();
@@ -305,7 +307,8 @@ public class Boss02 : BaseBoss
 
         m_phaseTimer = TimeBetweenBombs;
         m_bombThrew = 0;
-        m_curentBomb = new List<Boss02_fireball>();
+        if (m_curentBomb == null)
+            m_curentBomb = new List<Boss02_fireball>();
         State = Boss02State.Bombing;
     }
 
@@ -523,8 +526,8 @@ public class Boss02 : BaseBoss
 
         var possibleWaves = WaveInformations.Where(p => p.Difficulty == currentDifficulty).ToList();
 
-        // Random.value can return 1, which would index one past the end.
-        var waveInformation = possibleWaves[(int)(UnityEngine.Random.value * possibleWaves.Count)];
+        // Random.value can return 1, so the index is kept on the last wave.
+        var waveInformation = possibleWaves[Mathf.Min((int)(UnityEngine.Random.value * possibleWaves.Count), possibleWaves.Count - 1)];
 
         m_nextSpawnPosition = new List<Boss02.BabySpawnInformation>();
         m_babyPattern = new List<Pattern>();

@@ -86,6 +86,7 @@ public class Boss02_Baby : BaseEnemy
                 m_owner.OnHittedByBaby();
                 m_splosionPool.ActivatePooledObject(transform.position, Quaternion.identity);
                 DisableGameObject();
+                return;
             }
 
             // Leaving the viewport while flying counts as a miss for the boss.

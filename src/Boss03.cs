@@ -162,9 +162,8 @@ public class Boss03 : BaseBoss
         // and indexing it throws.
         int currentDifficulty = (int)((((1 - RemainingLife / BaseLifePoint)) * (float)(m_maxMoleDifficulty + 1)));
         List<BossWaveInformation> patterns = MoleWaveInformations.Where(p => p.Difficulty == currentDifficulty).ToList();
-        // Random.value may return 1, which would index one past the end of the list; with one
-        // pattern, 1 * 1 = 1 is out of range.
-        BossWaveInformation pattern1 = patterns[(int)(UnityEngine.Random.value * patterns.Count)];
+        // Random.value may return 1, so the index is kept on the last entry of the list.
+        BossWaveInformation pattern1 = patterns[Mathf.Min((int)(UnityEngine.Random.value * patterns.Count), patterns.Count - 1)];
 
         int index = 1;
         FMODUnity.RuntimeManager.PlayOneShot("event:/FX/FX_SkeletonPortals");
@@ -246,7 +245,7 @@ public class Boss03 : BaseBoss
     {
         int currentDifficulty = (int)((((1 - RemainingLife / BaseLifePoint)) * (float)(m_maxBombDifficulty + 1)));
         List<BossWaveInformation> patterns = BombWaveInformations.Where(p => p.Difficulty == currentDifficulty).ToList();
-        BossWaveInformation pattern1 = patterns[(int)(UnityEngine.Random.value * patterns.Count)];
+        BossWaveInformation pattern1 = patterns[Mathf.Min((int)(UnityEngine.Random.value * patterns.Count), patterns.Count - 1)];
 
         FMODUnity.RuntimeManager.PlayOneShot("event:/FX/FX_SkeletonPortals");
         for (int patternindex = 0; patternindex < pattern1.PatternNames.Count; patternindex++)
@@ -304,6 +303,7 @@ public class Boss03 : BaseBoss
             PlayFX(FXGround, true);
             m_walkTarget = LaunchPosition.position;
             m_ninja.LockInput(false);
+            return;
         }
 
         m_stateTimer -= dt;

@@ -54,6 +54,7 @@ public class DonkeySkullHitZone : MonoBehaviour
         // Starting at -pi/2 makes the sine begin at -1, so the pulse starts at 0 (black), matching
         // the initial colour.
         float timer = -Mathf.PI / 2f;
+        m_playFX = false;
 
         TweenAlpha.AddTween(SpriteRenderer.gameObject, 0f, 1f, fadeDuration);
 

@@ -30,7 +30,7 @@ public void Advance(float dt)
 public Vector3 GetSpawnPoint()
 {
 
-    int index = (int)(Random.value*m_remainingPoint.Count);
+    int index = Mathf.Min((int)(Random.value*m_remainingPoint.Count), m_remainingPoint.Count - 1);
     Vector3 point = m_remainingPoint[index].position;
     m_remainingPoint.RemoveAt(index);
     return point;

@@ -275,11 +275,12 @@ public class LevelWaveControler : MonoBehaviour
         if (MobPresentateurLate != null && MobPresentateurLate.IsActive())
                 	dt = 0.0f;
 
-		// Once life reaches zero the level ends as a defeat. The rest of this frame still runs.
+		// Once life reaches zero the level ends as a defeat; the rest of this frame does not run.
 		if (m_UIRoot.GetLifePoint() <= 0)
 		{
 			State = LevelState.ENDING;
 			StartCoroutine(LoadNextLevel(false));
+			return;
 		}
 
 		bool cinematicMode = false;
@@ -296,7 +297,7 @@ public class LevelWaveControler : MonoBehaviour
 			if (m_currentWave == null)
 			{
 				State = LevelState.WaveChange;
-				if (GetNextWaveInformations() != null)
+				if (LevelType == LevelType.Endless || GetNextWaveInformations() != null)
 				{
 					m_UIRoot.StartNextWave(m_currentWaveID);
 				}
@@ -540,8 +541,8 @@ public class LevelWaveControler : MonoBehaviour
 			m_endlessPatternDestroyed -= LevelPatternUpgrade;
 		}
 		
-		// Random.value can reach 1.0, which would index one past the end of the list.
-		Pattern pattern = patterns[(int)(UnityEngine.Random.value * patterns.Count)];
+		// Random.value can reach 1.0, so the index is kept on the last entry.
+		Pattern pattern = patterns[Mathf.Min((int)(UnityEngine.Random.value * patterns.Count), patterns.Count - 1)];
 		string[] splittedName = pattern.Infos.name.Split(NindashTools.PatternNameSplitters, StringSplitOptions.RemoveEmptyEntries);
 		res.PatternNames.Add(splittedName[0]);
 		m_endlessPatternDestroyed++;

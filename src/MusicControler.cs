@@ -33,9 +33,8 @@ public class MusicControler : MonoBehaviour
             audioControler = Instantiate(ControlerPrefab);
         }
 
-        // Random.value can return 1, and in that case the index equals Count, which is past the
-        // end of the list.
-        int codeTime = StartTimeCode[(int) (UnityEngine.Random.value * StartTimeCode.Count)];
+        // Random.value can return 1, so the index is kept on the last entry of the list.
+        int codeTime = StartTimeCode[Mathf.Min((int) (UnityEngine.Random.value * StartTimeCode.Count), StartTimeCode.Count - 1)];
         audioControler.PlayMusic(Music, codeTime);
         audioControler.PlayAmbiance(Ambiance);
     }

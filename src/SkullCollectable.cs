@@ -12,6 +12,7 @@ public class SkullCollectable : MonoBehaviour {
 
     private float m_lerpByTime;
     private float m_activeTimer;
+    private float m_startSpeed;
 
     Vector3 m_direction;
     Ninja m_ninja;
@@ -19,13 +20,20 @@ public class SkullCollectable : MonoBehaviour {
 
     ObjectPool m_destroyFXPool;
     
+    void Awake() {
+        m_startSpeed = Speed;
+    }
+
     public void Initialise (Ninja ninja,int scoreToAdd,ObjectPool pool) {
         m_destroyFXPool = pool;
+        // A pooled pickup starts its homing afresh.
+        Speed = m_startSpeed;
+        m_lerpByTime = 0;
         m_direction = new Vector3(Random.value*2-1, Random.value * 2 -1, 0).normalized;
         m_scoreToAdd = scoreToAdd;
         m_ninja = ninja;
         // Short burst in a random direction; homing waits until m_activeTimer passes its 0.2 s.
-        TweenPosition.AddTween(gameObject,transform.localPosition,transform.position + m_direction*20,0.2f);
+        TweenPosition.AddTween(gameObject,transform.position,transform.position + m_direction*20,0.2f).WorldPosition = true;
         m_activeTimer = 0.2f;
         m_ninja.RegisterSkull(this);
     }

@@ -175,6 +175,8 @@ public class Tuto : LevelWaveControler
                 for (int i = m_currentWave.AllPatterns[0].enemies.Count() - 1; i >= 0; i--)
                 {
                     BaseEnemy enemy = m_currentWave.AllPatterns[0].enemies.ElementAt(i);
+                    if (enemy == null || enemy.IsDead())
+                        continue;
                     Vector3 diff = UnityEngine.Camera.main.ScreenToWorldPoint(InputManager.instance.MousePressPosition) - enemy.transform.position;
                     diff.z = 0;
                     if (diff.magnitude <  distanceDetection)
@@ -202,8 +204,8 @@ public class Tuto : LevelWaveControler
         else
         {
             Ninja.LockInput(false);
-            // Outside the prompt, input is given back and the time cap returns to at least 1.
-            m_maxDT = Mathf.Max(m_maxDT + dt * 4f, 1f);
+            // Outside the prompt, input is given back and the time cap climbs back to 1.
+            m_maxDT = Mathf.Min(m_maxDT + dt * 4f, 1f);
         }
 
         if (nearestEnemy != null)
@@ -221,7 +223,8 @@ public class Tuto : LevelWaveControler
                     var enemy = m_currentWave.AllPatterns[0].enemies[i];
                     if (enemy == null) continue;
                     Pointer[i].transform.localPosition = enemy.transform.position;
-                    TweenAlpha.AddTween(Pointer[i].transform.GetChild(0).gameObject,0,1,0.1f);
+                    if (!Pointer[i].activeSelf)
+                        TweenAlpha.AddTween(Pointer[i].transform.GetChild(0).gameObject,0,1,0.1f);
                     Pointer[i].SetActive(!enemy.IsDead() && MobPresentateur.HasShownIllu);
                 }
             }

@@ -80,13 +80,12 @@ public class Wave
 
 		AdvanceSpawner(mLocalDt);
 
-        // Endless runs its own step and then also the normal step, because the else below belongs
-        // only to the Pentacle test.
+        // Endless and Pentacle run their own step; every other type runs the normal step.
         if (LevelType == LevelType.Endless)
         {
 			AdvanceEndless(mLocalDt, controler);
         }
-        if (LevelType == LevelType.Pentacle)
+        else if (LevelType == LevelType.Pentacle)
         {
 			AdvancePentacle(mLocalDt, controler);
         }
@@ -119,6 +118,7 @@ public class Wave
 		    var instance = FMODUnity.RuntimeManager.CreateInstance(sound.Key);
             instance.start();
 			instance.setParameterValue("skeletonNumber", sound.Value);
+			instance.release();
 		}
 	}
 
@@ -136,8 +136,8 @@ public class Wave
 	/// </summary>
 	void AdvancePentacle(float mLocalDt, LevelWaveControler controler)
 	{
-		// Fires once, on the frame the timer crosses zero.
-		if (EndlessTimer > 0 && (EndlessTimer - mLocalDt) <= 0)
+		// Fires once, on the frame the timer crosses zero; the timer does not run in cinematic mode.
+		if (EndlessTimer > 0 && (EndlessTimer - mLocalDt) <= 0 && !GetCurrentCinematicMode())
 		{
 			controler.OnPentacleFailed();
 		}

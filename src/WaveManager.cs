@@ -134,7 +134,7 @@ public class WaveManager : MonoBehaviour
 					continue;
 				}
 				Pattern localPattern = m_infoDictionnary[pattern];
-				foreach (var enemySpawner in GetComponentsInChildren<EnemyInfo>())
+				foreach (var enemySpawner in localPattern.Infos.GetComponentsInChildren<EnemyInfo>())
 				{
 					nextWave.MaxEnemiesCount++;
 				}
