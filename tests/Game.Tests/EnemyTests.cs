@@ -152,6 +152,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APentacleWaveCountsTheEnemiesOfItsOwnPatterns()
+        {
+            Play("Niveau0005", 1);
+            WaveManager manager = UnityEngine.Object.FindObjectOfType<WaveManager>();
+            WaveInformation info = new WaveInformation { PatternNames = new System.Collections.Generic.List<string> { "0002", "0001" } };
+            Assert.Equal(4, manager.CreateWave(info, manager.transform, LevelType.Pentacle, 5f).MaxEnemiesCount);
+        }
+
+        [Fact]
         public void SmoothDecorWobbles()
         {
             Play(SceneTable.DecorLevel, 4.5f);

@@ -116,6 +116,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWalkSoundOfTheWaveIsReleasedOnceStarted()
+        {
+            Start();
+            Play(7);
+            Skeletons()[0].SendMessage("TryPlayWalkSound");
+            Run("wait 0.05");
+            Assert.True(Logged("FMOD: start event:/FOLEYS/ENEMIES/SKELETONS/FOL_Skeletons_Walk"));
+            Assert.True(Logged("FMOD: release event:/FOLEYS/ENEMIES/SKELETONS/FOL_Skeletons_Walk"));
+        }
+
+        [Fact]
         public void PauseFreezesTheLevelAndResumeGoesOn()
         {
             Start();

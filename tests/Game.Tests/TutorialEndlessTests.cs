@@ -103,5 +103,16 @@ namespace Game.Tests
             Assert.Contains("VictoryText \"Game over\"", dump);
             Assert.DoesNotContain("LevelTextId", dump);
         }
+
+        [Fact]
+        public void AnEndlessWaveMovesItsEnemiesAtTheEndlessSpeed()
+        {
+            Start();
+            Run("click SwapRight", "wait 1", "click EndlessButton", "wait 10");
+            BaseEnemy enemy = UnityEngine.Object.FindObjectsOfType<BaseEnemy>().Single(e => !e.IsDead());
+            float y = enemy.transform.position.y;
+            Run("wait 0.5");
+            Assert.InRange(y - enemy.transform.position.y, 24f, 26f);
+        }
     }
 }
