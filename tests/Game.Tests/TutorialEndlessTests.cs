@@ -63,6 +63,44 @@ namespace Game.Tests
             Assert.Equal(3, SaveManager.GetInformation("Niveau0001").StarCount);
         }
 
+        /// <summary>
+        /// Starts the tutorial and closes the enemy's illustration once its first row is down.
+        /// </summary>
+        private void StartTutorial()
+        {
+            Start();
+            Run("click StoryButton", "wait 16");
+            for (int i = 0; i < 5 && Loaded("PresentMobs"); i++)
+            {
+                Run("wait 1", "click BG", "wait 0.5");
+            }
+        }
+
+        [Fact]
+        public void TheTutorialPointersFadeInFully()
+        {
+            StartTutorial();
+            Assert.All(Enumerable.Range(0, 3), i => Assert.Equal(1f, GameObject.Find("Pointer" + i + "/PointerVisual").GetComponent<SpriteRenderer>().color.a));
+        }
+
+        [Fact]
+        public void ATapOnAKilledSkeletonDuringTheComboPromptPullsNoDash()
+        {
+            StartTutorial();
+            Tuto tuto = UnityEngine.Object.FindObjectOfType<Tuto>();
+            EnemySimple first = UnityEngine.Object.FindObjectsOfType<EnemySimple>().OrderByDescending(e => e.transform.position.x).First();
+            Tap(first.transform.position);
+            for (int i = 0; i < 40 && !first.IsDead(); i++)
+            {
+                Run("wait 0.05");
+            }
+            Run("wait 0.25");
+            Assert.Contains("Label \"Combo\"", Player.Dump());
+            Tap(first.transform.position);
+            Run("wait 0.1");
+            Assert.Equal(NinjaState.Sliding, tuto.Ninja.State);
+        }
+
         [Fact]
         public void AStepWhoseWaveCostsALifeIsPlayedAgain()
         {
