@@ -292,8 +292,9 @@ public class LevelWaveControler : MonoBehaviour
 		if (LevelType != LevelType.Debug && 
 			LevelType != LevelType.Boss)
 		{
-			// A finished wave is cleared below. The next frame asks for the next wave information,
-			// and on the last story wave that call also starts the ending.
+			// A finished wave is cleared below. The next frame asks for the next wave information
+			// (an endless level builds its own when the wave is created), and on the last story
+			// wave that call also starts the ending.
 			if (m_currentWave == null)
 			{
 				State = LevelState.WaveChange;
