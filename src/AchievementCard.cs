@@ -67,7 +67,7 @@ public class AchievementCard : MonoBehaviour
 
 		if (m_achievement.CurrentState == AchievementStats.Lock)
 		{
-			if (m_achievement.CurrentStep > m_achievement.Datas.Steps.Count
+			if (m_achievement.CurrentStep < m_achievement.Datas.Steps.Count
 			    && m_achievement.CurentValue >= m_achievement.Datas.Steps[step])
 			{
 				m_achievement.CurrentState = AchievementStats.Collectable;

@@ -509,8 +509,8 @@ public class SaveManager
 
     /// <summary>
     /// The reward uses CurrentStep - 1, so CurrentStep must already be at least 1 here. Once the
-    /// step reaches the number of thresholds the achievement becomes Collected instead of returning
-    /// to Lock.
+    /// step reaches the number of thresholds the achievement becomes Collected, and a value that
+    /// already meets the next threshold makes it Collectable, instead of returning to Lock.
     /// </summary>
     public static void CollecAchievement(int id)
     {
@@ -520,6 +520,10 @@ public class SaveManager
         if (m_achievement[id].CurrentStep >= m_achievement[id].Datas.Steps.Count)
         {
             m_achievement[id].CurrentState = AchievementStats.Collected;
+        }
+        else if (m_achievement[id].CurentValue >= m_achievement[id].Datas.Steps[m_achievement[id].CurrentStep])
+        {
+            m_achievement[id].CurrentState = AchievementStats.Collectable;
         }
 
         SaveAchievements();

@@ -157,6 +157,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACollectedStepWhoseNextGoalIsAlreadyMetIsCollectableAgain()
+        {
+            Start();
+            SaveManager.Save("Niveau0001", 3, 100);
+            AchievementManager.UpdateStaticAchievement(1, 600);
+            Run("click StoryButton", "wait 3", "click CollectionButton", "wait 2", "click AchievementTab", "wait 0.5", "click CollectButton", "wait 1");
+            Assert.True(Shows("Page \"1/3\"") && Shows("CollectButton"));
+            Assert.Equal(AchievementStats.Collectable, SaveManager.GetAchievements()[1].CurrentState);
+        }
+
+        [Fact]
         public void AnEffectBoughtWithFlowersAndEquippedIsSavedAndShownInTheNextLevel()
         {
             Open(5, 0, 100);
