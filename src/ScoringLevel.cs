@@ -138,6 +138,7 @@ public class ScoringLevel : MonoBehaviour {
 
     void OnDestroy(){
         jingleSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        jingleSound.release();
     }
 
     /// <summary>
@@ -157,10 +158,6 @@ public class ScoringLevel : MonoBehaviour {
         int levelId = 0;
         int.TryParse(LevelTextId.text,out levelId);
         LevelTextId.text = levelId.ToString();
-
-        if(levelId == 1){
-            SendAdjustEvent(levelId);
-        }
 
         // Must run before ScoreCoroutine, which compares m_score against m_bestScore to highlight
         // a new best.
@@ -228,6 +225,9 @@ public class ScoringLevel : MonoBehaviour {
         if (victory) {
             RuntimeManager.PlayOneShot(WinJingle);
             SaveManager.ReportToLeaderboard(RetryButton.SceneToLoad, m_score);
+            if (LevelTextId.text == "1") {
+                SendAdjustEvent(1);
+            }
         } else {
             RuntimeManager.PlayOneShot(LooseJingle);
             Parchemin.sprite = LooseBarSprite;
@@ -462,9 +462,8 @@ public class ScoringLevel : MonoBehaviour {
             Animator.SetInteger("Shuriken", m_shurikenCount);
         }
 
-        // Strictly above the threshold here, while the save medal uses >=, so a score equal to the
-        // threshold saves the medal but shows no soul token.
-        if (m_score > m_scoreTreshold) {
+        // Reaching the threshold shows the soul token, as the save medal counts it.
+        if (m_score >= m_scoreTreshold) {
             PLayTokenAnimation(SoulToken);
             m_shurikenCount += 1;
             Animator.SetInteger("Shuriken", m_shurikenCount);
@@ -477,6 +476,7 @@ public class ScoringLevel : MonoBehaviour {
         }
 
         scoreBoucle.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        scoreBoucle.release();
 
         // Started without waiting so the orb animation runs alongside the final reveal.
         StartCoroutine(AddScore(m_score));
