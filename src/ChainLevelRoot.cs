@@ -270,7 +270,7 @@ public class ChainLevelRoot : MonoBehaviour
 		// Catches a threshold the loop never crossed on screen. The loop stops at 59/60 of the
 		// score, so with a score of 600 and a threshold of 600 the last shown value is 590 and the
 		// reward is given here. It also covers a skip made before the loop starts.
-		if (m_win && previousScore < m_scoreTreshold && m_score >= m_scoreTreshold) {
+		if (m_win && score < m_scoreTreshold && m_score >= m_scoreTreshold) {
 			m_shurikenCount += 1;
 			Animator.SetInteger ("Shuriken", m_shurikenCount);
 		}
