@@ -12,7 +12,7 @@ public class CollectionEnemyPanel : ICollectionPanel {
     public CollectionInfoPanel InfoPanel;
 
     /// <summary>
-    /// Runs on every enable, so each run subscribes the buttons to OpenInformation again.
+    /// Runs on every enable; each button's handler is removed before it is added, so it never stacks.
     /// </summary>
     void OnEnable()
     {
@@ -23,6 +23,7 @@ public class CollectionEnemyPanel : ICollectionPanel {
         for (int i =0; i< m_buttons.Count; i++)
         {
             CollectionEnemyButton button = m_buttons[i];
+            button.OnButtonClicked -= OpenInformation;
             button.OnButtonClicked += OpenInformation;
             m_buttons[i].Initialise();
         }

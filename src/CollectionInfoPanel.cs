@@ -423,7 +423,7 @@ public class CollectionInfoPanel : MonoBehaviour
 
 	public void Close()
 	{
-		// BgRoot stays active through the close tween; only the alpha fade hides it.
+		// BgRoot stays active through the close tween; DisableCoroutine switches it off after the fade.
 		BgRoot.SetActive(true);
 		List<Keyframe> keyframes = new List<Keyframe>();
 		keyframes.Add(new Keyframe(0, 1));
@@ -444,6 +444,6 @@ public class CollectionInfoPanel : MonoBehaviour
 		// set first, or this throws.
 		yield return new WaitForSeconds(0.2f);
 		OnInformationClose();
-		BgRoot.SetActive(true);
+		BgRoot.SetActive(false);
 	}
 }
