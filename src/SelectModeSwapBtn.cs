@@ -32,6 +32,12 @@ public class SelectModeSwapBtn : MonoBehaviour
         RectTransform unSelectedR;
         bool realStory = false;
 
+        // Both buttons are locked only while a swap slides, so a click then is dropped.
+        if (!StoryButton.interactable && !EndlessButton.interactable)
+        {
+            yield break;
+        }
+
         int direction = IsLeftButton ? -1 : 1;
         selectedR = StoryButton.GetComponent<RectTransform>();
         unSelectedR = EndlessButton.GetComponent<RectTransform>();

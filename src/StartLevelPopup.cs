@@ -197,6 +197,7 @@ public class StartLevelPopup : MonoBehaviour
         Button.GetComponent<Button>().interactable = false;
         TweenAlpha.AddTween(Grey.gameObject, 0.3f, 0f, 0.2f);
         TweenAlpha.AddTween(Group.gameObject, 1f, 0f, 0.2f);
+        StopAllCoroutines();
         StartCoroutine(OnClosed());
     }
 
