@@ -504,8 +504,7 @@ public class StorySelection : MonoBehaviour
 		
 	public void UnlockAll()
 	{
-		// This can exceed LevelInformations.Length and throw when near the end.
-		int lastLevelUnlocked = SaveManager.GetLastLevelUnocked() + 14;
+		int lastLevelUnlocked = Mathf.Min(SaveManager.GetLastLevelUnocked() + 14, LevelInformations.Length);
 
 		for( int i = 0; i < lastLevelUnlocked; i++ )
 		{
