@@ -90,7 +90,10 @@ public class LevelUIRoot : MonoBehaviour
     {
         // The focus-line loop fades out instead of outliving the HUD.
         if (m_focusLineSound != null)
+        {
             m_focusLineSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            m_focusLineSound.release();
+        }
     }
 
     public IEnumerator SetWaveCount(int waveCount)
@@ -261,7 +264,11 @@ public class LevelUIRoot : MonoBehaviour
         {
             // Disabling leaves the sound running while shuriken time is still on.
             if(!WaveControler.IsOnShuriKenTime() && m_focusLineSound != null)
+            {
                 m_focusLineSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+                m_focusLineSound.release();
+                m_focusLineSound = null;
+            }
         }
 
         KunaiTime.transform.position = new Vector3(xposition, 0, 0);
