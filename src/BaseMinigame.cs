@@ -44,6 +44,8 @@ public class BaseMinigame : MonoBehaviour
 
     protected float m_timer;
 
+    private float m_configuredDuration;
+
     private bool m_succes;
 
     private LevelUIRoot m_UIRoot;
@@ -51,6 +53,7 @@ public class BaseMinigame : MonoBehaviour
     virtual protected void Awake()
     {
         MinigameRoot.SetActive(false);
+        m_configuredDuration = MinigameDuration;
     }
 
     public virtual void ResetMinigame()
@@ -109,6 +112,7 @@ public class BaseMinigame : MonoBehaviour
         // lerps from 30 toward the configured value, e.g. 20 shurikens with a 10 s setting gives
         // 30 + (10-30)*20/30 ≈ 16.7 s.
         var shurikenCount = SaveManager.CurrentShurikenCount();
+        MinigameDuration = m_configuredDuration;
         if (shurikenCount < 15)
         {
             MinigameDuration = 30;
@@ -164,6 +168,7 @@ public class BaseMinigame : MonoBehaviour
     virtual public void OnEnding()
     {
         m_timerSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        m_timerSound.release();
         State = MinigameState.ENDED;
         if (Owner != null)
             Owner.OnMinigameEnd(m_succes);

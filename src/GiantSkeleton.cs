@@ -34,7 +34,7 @@ protected override void Awake()
   List<string> valeursEnum = System.Enum.GetNames(typeof(Minigames)).ToList();
 
   // The scene loaded is named after the chosen enum value.
-  string name = valeursEnum[(int)(Random.value*valeursEnum.Count)];
+  string name = valeursEnum[Mathf.Min((int)(Random.value*valeursEnum.Count), valeursEnum.Count-1)];
   SceneManager.LoadScene(name, LoadSceneMode.Additive);
 }
 
@@ -47,7 +47,7 @@ public override void Advance(float dt)
   
 
   // The safety timer is set to 0.3 s in OnDeath. If no hit has started the minigame by then, it
-  // starts here, and float.MaxValue keeps it from firing again.
+  // starts here; float.MaxValue, also set when a hit starts it, keeps it from firing again.
   m_minigameSafeTimer-=dt;
   if(m_onMinigameCoroutine&&m_minigameSafeTimer<0)
   {
@@ -80,6 +80,7 @@ void StartMinigame()
   m_minigameGO = GameObject.FindGameObjectWithTag("Minigame");
   // Does nothing if no object tagged Minigame exists yet.
   if(m_minigameGO == null)return;
+  m_minigameSafeTimer=float.MaxValue;
   m_minigame = m_minigameGO.GetComponent<BaseMinigame>();
 
   m_minigame.Owner = this;

@@ -55,7 +55,7 @@ public class NinjaTrailRenderer : MonoBehaviour
         Vector3 normalA = zero;
 		Vector3 normalB = zero;
 
-		for(int i=length-2;i>=0;--i)
+		for(int i=0;i<length-1;++i)
 		{
             Vector3 a = zero;
             Vector3 b = zero;

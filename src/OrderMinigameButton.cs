@@ -28,7 +28,7 @@ public class OrderMinigameButton : MonoBehaviour
         index = id;
         StopCoroutine("OnClic");
         Label.text = id.ToString();
-        TweenScale.AddTween(this.gameObject, Vector3.zero, Vector2.one, 0.2f);
+        TweenScale.AddTween(this.gameObject, Vector3.zero, Vector3.one, 0.2f);
         Destroy(m_bump);
     }
 

@@ -72,7 +72,7 @@ public class ParticleCapture : MonoBehaviour
         {
             cam.Render();
             RenderTexture.active = rt;
-            tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+            tex.ReadPixels(new Rect(0, 0, resolutionX, resolutionY), 0, 0);
             byte[] bytes = tex.EncodeToPNG();
             File.WriteAllBytes(path + number.ToString() + ".png", bytes);
             number++;

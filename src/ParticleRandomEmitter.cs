@@ -33,6 +33,7 @@ public class ParticleRandomEmitter : MonoBehaviour
         else
         {
             StopAllCoroutines();
+            emitting = false;
         }
     }
 

@@ -28,7 +28,8 @@ public class ThrowMinigame : BaseMinigame
         {
             foreach (var item in m_kunais)
             {
-                Destroy(item.gameObject);
+                if (item != null)
+                    Destroy(item.gameObject);
             }
         }
         m_kunais = new List<ThrowMinigameKunai>();
@@ -58,7 +59,7 @@ public class ThrowMinigame : BaseMinigame
         // six.
         if (m_kunais.Count < 3)
         {
-            int availableId = idAvaliabled[(int)((Random.value * idAvaliabled.Count))];
+            int availableId = idAvaliabled[Mathf.Min((int)((Random.value * idAvaliabled.Count)), idAvaliabled.Count - 1)];
 
             var GO = Instantiate(KunaiPrefab, Spawn[availableId], false);
             GO.gameObject.SetActive(true);
