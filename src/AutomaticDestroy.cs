@@ -111,7 +111,8 @@ public class AutomaticDestroy : MonoBehaviour
 		int length = m_particleSystems.Length;
 		for(int i=0;i<length;++i)
 		{
-			m_particleSystems[i].loop = false;
+			if(m_particleSystems[i]!=null)
+				m_particleSystems[i].loop = false;
 		}
 	}
 

@@ -125,6 +125,7 @@ public class NinjaLine : MonoBehaviour
 			lineRenderer.SetPosition(lineRenderer.positionCount-1,trsf.position);
 			oldestPosition = lineRenderer.GetPosition(0);
 			oldestPositionPlusOne = lineRenderer.GetPosition(1);
+			life = 1f;
 		}
 
 	}

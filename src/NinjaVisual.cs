@@ -181,8 +181,8 @@ public class NinjaVisual : MonoBehaviour
     }
 
     /// <summary>
-    /// Turns the slide direction into a Z rotation with 0 meaning up: (1,0) gives atan(0)+π/2 =
-    /// 90°, and (-1,0) adds π for 270°. A zero x gives 0 whatever y is.
+    /// Turns the slide direction into a Z rotation with 0 meaning down: (1,0) gives atan(0)+π/2 =
+    /// 90°, and (-1,0) adds π for 270°. A zero x gives 180° going up and 0 going down.
     /// </summary>
     public void SetRotation(Vector3 mSlideDirection)
     {
@@ -190,7 +190,7 @@ public class NinjaVisual : MonoBehaviour
         float timeAngle = 0;
         if (mSlideDirection.x == 0f)
         {
-            timeAngle = 0;
+            timeAngle = mSlideDirection.y > 0f ? Mathf.PI : 0;
         }
         else
         {

@@ -38,12 +38,12 @@ public class ThrowMinigameKunai : MonoBehaviour
         for (float f = 0f; f < 1f; f += Time.deltaTime * 4f)
         {
             float t = f * f * (3f - 2f * f);
-            trsf.localScale *= f;
+            trsf.localScale = Vector3.one * t;
 
             yield return wait;
         }
 
-        trsf.localScale *= 1f;
+        trsf.localScale = Vector3.one;
     }
 
     public void OnClic()
