@@ -21,8 +21,17 @@ namespace Game.Tests
             SceneManager.LoadScene(SceneTable.GiantLevel);
             Run("wait 6");
             Assert.True(SceneManager.GetSceneByName(scene).isLoaded);
-            Transform giant = Object.FindObjectOfType<GiantSkeleton>().transform;
             T game = Object.FindObjectOfType<T>();
+            Strike(game);
+            return game;
+        }
+
+        /// <summary>
+        /// Three taps on the giant strike it down and start the game once its rules have shown.
+        /// </summary>
+        private void Strike(BaseMinigame game)
+        {
+            Transform giant = Object.FindObjectOfType<GiantSkeleton>().transform;
             for (int i = 0; i < 3; i++)
             {
                 Vector3 screen = Camera.main.WorldToScreenPoint(giant.position);
@@ -33,7 +42,6 @@ namespace Game.Tests
                 Run("wait 0.1");
             }
             Assert.Contains("MinigameRoot", Player.Dump());
-            return game;
         }
 
         /// <summary>
@@ -58,7 +66,8 @@ namespace Game.Tests
         [Fact]
         public void OrderTapsOneToFourInOrder()
         {
-            Fight<OrderMinigame>(1, "Order");
+            OrderMinigame game = Fight<OrderMinigame>(1, "Order");
+            Assert.All(game.Buttons, button => Assert.Equal(Vector3.one, button.transform.localScale));
             for (int round = 0; round < 3; round++)
             {
                 for (int n = 1; n <= 4; n++)
@@ -142,6 +151,23 @@ namespace Game.Tests
             Run("wait 2");
             Assert.True(giant.transform.position.y < y);
             Assert.Contains("ScoreLabel \"0\"", Player.Dump());
+        }
+
+        [Fact]
+        public void AGameStartedAgainKeepsItsCountdownForTheShurikensHeld()
+        {
+            Start();
+            for (int level = 1; level <= 7; level++)
+            {
+                SaveManager.Save("Niveau000" + level, 3, 100);
+            }
+            SpamMinigame game = Fight<SpamMinigame>(6, "Spam");
+            // 21 shurikens: 30 + (10 - 30) * 21 / 30 = 16 s.
+            Assert.Equal(16f, game.MinigameDuration, 3);
+            Run("wait 20");
+            Assert.Equal(MinigameState.WAITING, game.State);
+            Strike(game);
+            Assert.Equal(16f, game.MinigameDuration, 3);
         }
     }
 }
