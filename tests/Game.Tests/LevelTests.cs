@@ -166,5 +166,52 @@ namespace Game.Tests
             Assert.Contains("NinjetteVisual", dump);
             Assert.Contains("Hit02(Clone)", dump);
         }
+
+        private static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        [Fact]
+        public void ARandomEmitterSwitchedOffAndOnEmitsAgain()
+        {
+            Start();
+            ParticleRandomEmitter emitter = new GameObject("Emitter").AddComponent<ParticleRandomEmitter>();
+            ParticleSystem effect = emitter.gameObject.AddComponent<ParticleSystem>();
+            ParticleSystem.EmissionModule emission = effect.emission;
+            emission.rateOverTime = 0f;
+            Set(emitter, "pSystem", effect);
+            Set(emitter, "delayRange", new Vector2(1f, 1f));
+            Set(emitter, "emit", true);
+            Run("wait 0.5");
+            Set(emitter, "emit", false);
+            Run("wait 0.5");
+            Set(emitter, "emit", true);
+            Run("wait 1.5");
+            Assert.Equal(1, effect.particleCount);
+        }
+
+        [Fact]
+        public void ATrailOfThreePointsIsARibbonOfTwoQuadsInOrder()
+        {
+            Start();
+            GameObject trail = new GameObject("Trail");
+            trail.AddComponent<MeshRenderer>();
+            MeshFilter filter = trail.AddComponent<MeshFilter>();
+            NinjaTrailRenderer renderer = trail.AddComponent<NinjaTrailRenderer>();
+            renderer.space = Space.World;
+            renderer.width = 1f;
+            renderer.normal = Vector3.forward;
+            for (int i = 0; i < 3; i++)
+            {
+                renderer.points.Add(new GameObject("Point" + i).transform);
+                renderer.points[i].position = new Vector3(i * 2f, 0f, 0f);
+            }
+            renderer.RedrawLine();
+            Vector3[] vertices = filter.mesh.vertices;
+            Assert.Equal(new[] { 0f, 0f, 2f, 2f, 2f, 2f, 4f, 4f }, vertices.Take(8).Select(v => v.x));
+            Assert.All(vertices.Take(8), v => Assert.Equal(1f, Mathf.Abs(v.y), 3));
+            Assert.Equal(new[] { 0, 2, 1, 1, 2, 3, 4, 6, 5, 5, 6, 7 }, filter.mesh.triangles.Take(12));
+        }
     }
 }
