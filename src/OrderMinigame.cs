@@ -82,12 +82,13 @@ public class OrderMinigame : BaseMinigame
     private void Reset()
     {
         // Builds a random order of 1..4 by inserting each next id at a random slot among those
-        // that exist; Buttons must hold at most four entries or ids[i] goes out of range.
+        // that exist (a Random.value of 1 takes the last slot); Buttons must hold at most four
+        // entries or ids[i] goes out of range.
         List<int> ids = new List<int>();
         ids.Add(1);
-        ids.Insert((int)(Random.value * 2), 2);
-        ids.Insert((int)(Random.value * 3), 3);
-        ids.Insert((int)(Random.value * 4), 4);
+        ids.Insert(Mathf.Min((int)(Random.value * 2), ids.Count), 2);
+        ids.Insert(Mathf.Min((int)(Random.value * 3), ids.Count), 3);
+        ids.Insert(Mathf.Min((int)(Random.value * 4), ids.Count), 4);
         for (int i = 0; i < Buttons.Count; i++)
         {
             Buttons[i].Initialise(this, ids[i]);
