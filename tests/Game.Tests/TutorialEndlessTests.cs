@@ -59,6 +59,7 @@ namespace Game.Tests
             Assert.True(m_combo);
             Assert.True(Loaded("ScoringLevel"));
             Run("wait 10", "click NextButton", "wait 2");
+            Assert.True(Logged("Adjust: trackEvent"));
             Assert.Equal("StorySelection", SceneManager.GetActiveScene().name);
             Assert.Equal(3, SaveManager.GetInformation("Niveau0001").StarCount);
         }
@@ -112,6 +113,21 @@ namespace Game.Tests
             Assert.Equal(2, UnityEngine.Object.FindObjectOfType<Tuto>().GetLifePoint());
             Run("wait 3");
             Assert.True(FollowPointers(1));
+        }
+
+        [Fact]
+        public void ATutorialLostToItsSkeletonsSendsNoFirstLevelWonEvent()
+        {
+            Start();
+            Run("click StoryButton", "wait 16");
+            FollowPointers(4);
+            for (int i = 0; i < 200 && !Loaded("ScoringLevel"); i++)
+            {
+                Run(Loaded("PresentMobs") ? "click BG" : "wait 1");
+            }
+            Run("wait 1");
+            Assert.True(Logged("Analytics: level_fail 1 "));
+            Assert.False(Logged("Adjust: trackEvent"));
         }
 
         [Fact]
