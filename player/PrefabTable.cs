@@ -53,7 +53,7 @@ namespace PhonePlayer
         /// <summary>
         /// Sets serialized fields by name, as the inspector does: pairs of name and value.
         /// </summary>
-        internal static void Set(object target, params object[] fields)
+        public static void Set(object target, params object[] fields)
         {
             for (int i = 0; i < fields.Length; i += 2)
             {

@@ -167,11 +167,6 @@ namespace Game.Tests
             Assert.Contains("Hit02(Clone)", dump);
         }
 
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-        }
-
         [Fact]
         public void ARandomEmitterSwitchedOffAndOnEmitsAgain()
         {
@@ -180,13 +175,11 @@ namespace Game.Tests
             ParticleSystem effect = emitter.gameObject.AddComponent<ParticleSystem>();
             ParticleSystem.EmissionModule emission = effect.emission;
             emission.rateOverTime = 0f;
-            Set(emitter, "pSystem", effect);
-            Set(emitter, "delayRange", new Vector2(1f, 1f));
-            Set(emitter, "emit", true);
+            PhonePlayer.PrefabTable.Set(emitter, "pSystem", effect, "delayRange", new Vector2(1f, 1f), "emit", true);
             Run("wait 0.5");
-            Set(emitter, "emit", false);
+            PhonePlayer.PrefabTable.Set(emitter, "emit", false);
             Run("wait 0.5");
-            Set(emitter, "emit", true);
+            PhonePlayer.PrefabTable.Set(emitter, "emit", true);
             Run("wait 1.5");
             Assert.Equal(1, effect.particleCount);
         }
