@@ -498,7 +498,7 @@ public class LevelWaveControler : MonoBehaviour
 
 	public bool IsOnShuriKenTime()
 	{
-		if (m_currentWave != null)
+		if (m_currentWave != null && LevelType != LevelType.Endless)
 			return (WaveInformations[m_currentWaveID - 1].WaveType == WaveType.KunaiTime);
 		return (false);
 	}

@@ -131,7 +131,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEndlessRunChainsRandomWavesUntilItsOnlyLifeIsLost()
+        public void AnEndlessRunPastTheThirdWaveLosesItsOnlyLifeToASkeletonAtTheBottomWithoutThrowing()
         {
             Start();
             Run("click SwapRight", "wait 1", "click EndlessButton", "wait 6");
@@ -152,6 +152,7 @@ namespace Game.Tests
             }
             Assert.True(waves >= 3);
             Assert.Equal(0, level.GetLifePoint());
+            Assert.False(Logged("Exception"));
             Run("wait 5");
             string dump = Player.Dump();
             Assert.Contains("VictoryText \"Game over\"", dump);
