@@ -280,7 +280,6 @@ public class Boss01 : BaseBoss
 	IEnumerator DeathCoroutine()
 	{
 		RuntimeManager.PlayOneShot("event:/FX/FX_BossDeath");
-		List<SpriteRenderer> parts = SpritesRoot.GetComponentsInChildren<SpriteRenderer>().ToList();
 
 		Instantiate(DestroyFX, transform.position, Quaternion.identity);
 

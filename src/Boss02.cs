@@ -532,12 +532,10 @@ public class Boss02 : BaseBoss
         m_nextSpawnPosition = new List<Boss02.BabySpawnInformation>();
         m_babyPattern = new List<Pattern>();
 
-        int i = 0;
         foreach (var patternName in waveInformation.PatternNames)
         {
             Pattern pattern = m_waveControler.GetPattern(patternName);
             m_babyPattern.Add(pattern);
-            i++;
         }
 
         InstanciatePattern(m_babyPattern[0]);
@@ -668,7 +666,6 @@ public class Boss02 : BaseBoss
         {
             p.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
         }
-        float value = 0;
         yield return new WaitForSeconds(0.1f);
 
         foreach (var p in m_Parts)

@@ -165,7 +165,6 @@ public class Boss03 : BaseBoss
         // Random.value may return 1, so the index is kept on the last entry of the list.
         BossWaveInformation pattern1 = patterns[Mathf.Min((int)(UnityEngine.Random.value * patterns.Count), patterns.Count - 1)];
 
-        int index = 1;
         FMODUnity.RuntimeManager.PlayOneShot("event:/FX/FX_SkeletonPortals");
         foreach (string patternName in pattern1.PatternNames)
         {
@@ -190,7 +189,6 @@ public class Boss03 : BaseBoss
                 baby.SpawnDelay = 2;
                 // Moles stay up as long as the pattern spacing so the whole wave pops in rhythm.
                 baby.OverridedUpDuration = pattern1.PatternSpacing;
-                ++index;
                 m_babies.Add(baby);
             }
         }
@@ -488,7 +486,6 @@ public class Boss03 : BaseBoss
     private IEnumerator DeathCoroutine()
     {
         FMODUnity.RuntimeManager.PlayOneShot("event:/FX/FX_BossDeath");
-        var parts = SpritesRoot.GetComponentsInChildren<SpriteRenderer>().ToList();
         Instantiate(DestroyFX, this.transform.position, Quaternion.identity);
         foreach (var obj in m_Parts)
         {
@@ -548,7 +545,6 @@ public class Boss03 : BaseBoss
         {
             spr.color = new Color(1, 1, 1, 1);
         }
-        Vector3 startPos = CenterScreen.position;
         float timer = 0;
         while (timer < 0.1f)
         {

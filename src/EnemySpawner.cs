@@ -47,7 +47,6 @@ public class EnemySpawner : MonoBehaviour
 		}
 		GameObject enemy = Loader.InstanciateByID(EnemyInfo.EnemyID);
         enemy.transform.position = transform.position;
-        enemy.transform.position = transform.position;
 		enemy.GetComponent<BaseEnemy>().Initialise(pattern);
 			
 			// Each activation spawns one enemy, after which the spawner switches itself off.

@@ -157,8 +157,7 @@ public class WaveManager : MonoBehaviour
             Debug.LogError("Pattern not found: " + patternName);
             return null;
         }
-        Pattern localPattern = m_infoDictionnary[patternName];
-        return localPattern;
+        return m_infoDictionnary[patternName];
     }
 
 	/// <summary>
