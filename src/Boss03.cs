@@ -160,7 +160,7 @@ public class Boss03 : BaseBoss
         // truncated. With max difficulty 2 and half life left, 0.5 * 3 = 1.5 gives difficulty 1;
         // at full life it is 0. A wave with that exact difficulty must exist, or patterns is empty
         // and indexing it throws.
-        int currentDifficulty = (int)((((1 - RemainingLife / BaseLifePoint)) * (float)(m_maxMoleDifficulty + 1)));
+        int currentDifficulty = (int)((1 - RemainingLife / BaseLifePoint) * (m_maxMoleDifficulty + 1));
         List<BossWaveInformation> patterns = MoleWaveInformations.Where(p => p.Difficulty == currentDifficulty).ToList();
         // Random.value may return 1, so the index is kept on the last entry of the list.
         BossWaveInformation pattern1 = patterns[Mathf.Min((int)(UnityEngine.Random.value * patterns.Count), patterns.Count - 1)];
@@ -241,7 +241,7 @@ public class Boss03 : BaseBoss
 
     public void CreateWave()
     {
-        int currentDifficulty = (int)((((1 - RemainingLife / BaseLifePoint)) * (float)(m_maxBombDifficulty + 1)));
+        int currentDifficulty = (int)((1 - RemainingLife / BaseLifePoint) * (m_maxBombDifficulty + 1));
         List<BossWaveInformation> patterns = BombWaveInformations.Where(p => p.Difficulty == currentDifficulty).ToList();
         BossWaveInformation pattern1 = patterns[Mathf.Min((int)(UnityEngine.Random.value * patterns.Count), patterns.Count - 1)];
 

@@ -72,7 +72,7 @@ public class Wave
 		if (MusicControler != null)
 		{	
 			int remMax = Mathf.Max(m_remainingEnemies, m_remainingSpawners);
-			MusicControler.SetProgression(Mathf.Lerp(ProgressionPreviousStep, ProgressionStep, 1f - ((float)remMax / (float)MaxEnemiesCount)));
+			MusicControler.SetProgression(Mathf.Lerp(ProgressionPreviousStep, ProgressionStep, 1f - ((float)remMax / MaxEnemiesCount)));
 		}
 
 		m_remainingEnemies = 0;
