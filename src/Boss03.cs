@@ -158,37 +158,37 @@ public class Boss03 : BaseBoss
     {
         // Difficulty grows with lost life: fraction of life lost times (max difficulty + 1),
         // truncated. With max difficulty 2 and half life left, 0.5 * 3 = 1.5 gives difficulty 1;
-        // at full life it is 0. A wave with that exact difficulty must exist, or patterns is empty
+        // at full life it is 0. A wave with that exact difficulty must exist, or the list is empty
         // and indexing it throws.
         int currentDifficulty = (int)((1 - RemainingLife / BaseLifePoint) * (m_maxMoleDifficulty + 1));
-        List<BossWaveInformation> patterns = MoleWaveInformations.Where(p => p.Difficulty == currentDifficulty).ToList();
+        List<BossWaveInformation> possibleWaves = MoleWaveInformations.Where(p => p.Difficulty == currentDifficulty).ToList();
         // Random.value may return 1, so the index is kept on the last entry of the list.
-        BossWaveInformation pattern1 = patterns[Mathf.Min((int)(UnityEngine.Random.value * patterns.Count), patterns.Count - 1)];
+        BossWaveInformation waveInformation = possibleWaves[Mathf.Min((int)(UnityEngine.Random.value * possibleWaves.Count), possibleWaves.Count - 1)];
 
         FMODUnity.RuntimeManager.PlayOneShot("event:/FX/FX_SkeletonPortals");
-        foreach (string patternName in pattern1.PatternNames)
+        foreach (string patternName in waveInformation.PatternNames)
         {
             Pattern pat = m_waveControler.GetPattern(patternName);
 
             foreach (EnemyInfo point in pat.Infos.GetComponentsInChildren<EnemyInfo>())
             {
-                GameObject bab = null;
+                GameObject babyObject = null;
                 // EnemyID 0 marks a mole; any other ID spawns a bomb. Both prefabs must carry a
                 // Boss03_Baby component.
                 if (point.EnemyID == 0)
                 {
-                    bab = Instantiate(BabyPrefab, point.transform.localPosition + CenterScreen.position, Quaternion.identity);
+                    babyObject = Instantiate(BabyPrefab, point.transform.localPosition + CenterScreen.position, Quaternion.identity);
                 }
                 else
                 {
-                    bab = Instantiate(BossBomb, point.transform.localPosition + CenterScreen.position, Quaternion.identity);
+                    babyObject = Instantiate(BossBomb, point.transform.localPosition + CenterScreen.position, Quaternion.identity);
                 }
 
-                Boss03_Baby baby = bab.GetComponent<Boss03_Baby>();
+                Boss03_Baby baby = babyObject.GetComponent<Boss03_Baby>();
                 baby.Ninja = m_ninja;
                 baby.SpawnDelay = 2;
                 // Moles stay up as long as the pattern spacing so the whole wave pops in rhythm.
-                baby.OverridedUpDuration = pattern1.PatternSpacing;
+                baby.OverridedUpDuration = waveInformation.PatternSpacing;
                 m_babies.Add(baby);
             }
         }
@@ -242,13 +242,13 @@ public class Boss03 : BaseBoss
     public void CreateWave()
     {
         int currentDifficulty = (int)((1 - RemainingLife / BaseLifePoint) * (m_maxBombDifficulty + 1));
-        List<BossWaveInformation> patterns = BombWaveInformations.Where(p => p.Difficulty == currentDifficulty).ToList();
-        BossWaveInformation pattern1 = patterns[Mathf.Min((int)(UnityEngine.Random.value * patterns.Count), patterns.Count - 1)];
+        List<BossWaveInformation> possibleWaves = BombWaveInformations.Where(p => p.Difficulty == currentDifficulty).ToList();
+        BossWaveInformation waveInformation = possibleWaves[Mathf.Min((int)(UnityEngine.Random.value * possibleWaves.Count), possibleWaves.Count - 1)];
 
         FMODUnity.RuntimeManager.PlayOneShot("event:/FX/FX_SkeletonPortals");
-        for (int patternindex = 0; patternindex < pattern1.PatternNames.Count; patternindex++)
+        for (int patternindex = 0; patternindex < waveInformation.PatternNames.Count; patternindex++)
         {
-            string patternName = pattern1.PatternNames[patternindex];
+            string patternName = waveInformation.PatternNames[patternindex];
             Pattern pat = m_waveControler.GetPattern(patternName);
 
             for (int pointIndex = 0; pointIndex < pat.Infos.GetComponentsInChildren<EnemyInfo>().Length; pointIndex++)
@@ -262,8 +262,8 @@ public class Boss03 : BaseBoss
                 }
                 else
                 {
-                    GameObject bab = Instantiate(BossBomb, point.transform.localPosition + CenterScreen.position, Quaternion.identity);
-                    Boss03_Baby baby = bab.GetComponent<Boss03_Baby>();
+                    GameObject babyObject = Instantiate(BossBomb, point.transform.localPosition + CenterScreen.position, Quaternion.identity);
+                    Boss03_Baby baby = babyObject.GetComponent<Boss03_Baby>();
                     baby.Ninja = m_ninja;
                     baby.SpawnDelay = 2;
                     m_babies.Add(baby);
@@ -487,9 +487,9 @@ public class Boss03 : BaseBoss
     {
         FMODUnity.RuntimeManager.PlayOneShot("event:/FX/FX_BossDeath");
         Instantiate(DestroyFX, this.transform.position, Quaternion.identity);
-        foreach (var obj in m_Parts)
+        foreach (var part in m_Parts)
         {
-            TweenColorSprite.AddTween(obj.gameObject, Color.black, Color.white, 2);
+            TweenColorSprite.AddTween(part.gameObject, Color.black, Color.white, 2);
         }
 
         Color startColor = new Color(1, 1, 1, 1);

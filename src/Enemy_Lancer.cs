@@ -108,9 +108,9 @@ public class Enemy_Lancer : BaseEnemy, iNinjaCollider
         Weapon.OnOwnerPredash(false);
     }
 
-    public void SetInvulnerable(float f)
+    public void SetInvulnerable(float time)
     {
-        InvulnerableFor = f;
+        InvulnerableFor = time;
     }
 
     public void PlayStrike()

@@ -47,16 +47,16 @@ public class SkullCollectable : MonoBehaviour {
             if (Speed * dt > (m_ninja.transform.position - transform.position).magnitude) {
                 m_ninja.OnSkullCollectableCollid(m_scoreToAdd,this); 
             } else  {
-                float e = Mathf.Min((m_ninja.transform.position - transform.position).magnitude, Speed * dt);
-                var f = (m_ninja.transform.position - transform.position).normalized;
+                float step = Mathf.Min((m_ninja.transform.position - transform.position).magnitude, Speed * dt);
+                var toNinja = (m_ninja.transform.position - transform.position).normalized;
                 m_lerpByTime += dt;
                 // Acceleration grows each frame, and the heading blends toward the ninja more
                 // strongly over time (clamped at 1), so the pickup always converges.
                 Speed += dt * 250;
                 m_lerpByTime= Mathf.Clamp01(m_lerpByTime);
-                m_direction = Vector3.Lerp(m_direction, f, m_lerpByTime).normalized;
+                m_direction = Vector3.Lerp(m_direction, toNinja, m_lerpByTime).normalized;
                 //movement
-                transform.position += m_direction*e;
+                transform.position += m_direction*step;
            }
         }
     }
