@@ -194,11 +194,11 @@ public class RuntimePattern
     /// <summary>
     /// The offset is added before Initialise so the spawner starts from its final position.
     /// </summary>
-    public void InitialiseSpawner(Vector3 mPentacleSpawnOffset)
+    public void InitialiseSpawner(Vector3 pentacleSpawnOffset)
     {
         foreach (var enemySpawner in m_spawners)
         {
-            enemySpawner.transform.position += mPentacleSpawnOffset;
+            enemySpawner.transform.position += pentacleSpawnOffset;
             enemySpawner.Initialise();
         }
     }

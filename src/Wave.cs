@@ -44,7 +44,7 @@ public class Wave
 		get { return m_remainingEnemies == 0 && m_remainingSpawners == 0; }
 	}
 
-	public void AddPentaclePattern(Pattern enemies, Vector3 spawnoffset)
+	public void AddPentaclePattern(Pattern pattern, Vector3 spawnoffset)
 	{
 		// Only the last offset is kept; all pentacle patterns of a wave share it.
 		m_pentacleSpawnOffset = spawnoffset;
@@ -52,7 +52,7 @@ public class Wave
 		{
 			m_pattern = new List<Pattern>();
 		}
-		m_pattern.Add(enemies);
+		m_pattern.Add(pattern);
 	}
 
 	public void SetLevelType(LevelType type, float timer)
@@ -67,7 +67,7 @@ public class Wave
 	/// MaxEnemiesCount 10, 4 left, steps 0 and 1, gives Lerp at 0.6 = 0.6. A MaxEnemiesCount of 0
 	/// divides by zero.
 	/// </summary>
-	public void Advance(float mLocalDt, LevelWaveControler controler)
+	public void Advance(float dt, LevelWaveControler controler)
 	{
 		if (MusicControler != null)
 		{	
@@ -78,20 +78,20 @@ public class Wave
 		m_remainingEnemies = 0;
 		m_remainingSpawners = 0;
 
-		AdvanceSpawner(mLocalDt);
+		AdvanceSpawner(dt);
 
         // Endless and Pentacle run their own step; every other type runs the normal step.
         if (LevelType == LevelType.Endless)
         {
-			AdvanceEndless(mLocalDt, controler);
+			AdvanceEndless(dt, controler);
         }
         else if (LevelType == LevelType.Pentacle)
         {
-			AdvancePentacle(mLocalDt, controler);
+			AdvancePentacle(dt, controler);
         }
 		else
 		{
-			AdvanceNormal(mLocalDt, controler);
+			AdvanceNormal(dt, controler);
 		}
 
 		// Sums walk sound requests across patterns so each event starts once per frame, with the
@@ -122,11 +122,11 @@ public class Wave
 		}
 	}
 
-	public void AdvanceSpawner(float mLocalDt)
+	public void AdvanceSpawner(float dt)
 	{
 		foreach (var pattern in AllPatterns)
 		{
-			pattern.AdvanceSpawners (mLocalDt);
+			pattern.AdvanceSpawners (dt);
 		}
 	}
 
@@ -134,10 +134,10 @@ public class Wave
 	/// Patterns run one at a time: when the current one is empty the next stored Pattern is built
 	/// and the timer reset. Enemies hold still while the timer runs, then move at speed 75.
 	/// </summary>
-	void AdvancePentacle(float mLocalDt, LevelWaveControler controler)
+	void AdvancePentacle(float dt, LevelWaveControler controler)
 	{
 		// Fires once, on the frame the timer crosses zero; the timer does not run in cinematic mode.
-		if (EndlessTimer > 0 && (EndlessTimer - mLocalDt) <= 0 && !GetCurrentCinematicMode())
+		if (EndlessTimer > 0 && (EndlessTimer - dt) <= 0 && !GetCurrentCinematicMode())
 		{
 			controler.OnPentacleFailed();
 		}
@@ -145,13 +145,13 @@ public class Wave
 		// The timer pauses while any enemy asks for cinematic mode.
 		if (!GetCurrentCinematicMode())
 		{
-			EndlessTimer -= mLocalDt;
+			EndlessTimer -= dt;
 		}
 		float speed = (EndlessTimer > 0 ? 0 : 75);
 
         foreach (var pattern in AllPatterns)
         {
-			pattern.AdvanceEnemies(speed, mLocalDt);
+			pattern.AdvanceEnemies(speed, dt);
 
             m_remainingEnemies += pattern.GetRemainingEnemies();
             m_remainingSpawners += pattern.GetRemainingSpawners();
@@ -185,14 +185,14 @@ public class Wave
     /// <summary>
     /// Enemies wait while the timer runs, then all move at speed 50; empty patterns are dropped.
     /// </summary>
-    void AdvanceEndless(float mLocalDt, LevelWaveControler controler)
+    void AdvanceEndless(float dt, LevelWaveControler controler)
     {
-		EndlessTimer -= mLocalDt;
+		EndlessTimer -= dt;
 		float speed = (EndlessTimer > 0 ? 0 : 50);
         for (int i = AllPatterns.Count - 1; i >= 0; i--)
         {
             var runtimePattern = AllPatterns[i];
-			runtimePattern.AdvanceEnemies(speed, mLocalDt);
+			runtimePattern.AdvanceEnemies(speed, dt);
             int enemies = runtimePattern.GetRemainingEnemies();
             int spawners = runtimePattern.GetRemainingSpawners();
             if(enemies == 0 && spawners == 0)
@@ -210,12 +210,12 @@ public class Wave
         CheckSkeletonReachEnd(controler);
     }
 
-    void AdvanceNormal(float mLocalDt, LevelWaveControler controler)
+    void AdvanceNormal(float dt, LevelWaveControler controler)
     {
         for (int i = AllPatterns.Count - 1; i >= 0; i--)
         {
             var runtimePattern = AllPatterns[i];
-			runtimePattern.AdvanceEnemies(-1f, mLocalDt);
+			runtimePattern.AdvanceEnemies(-1f, dt);
             int enemies = runtimePattern.GetRemainingEnemies();
             int spawners = runtimePattern.GetRemainingSpawners();
             if (enemies == 0 && spawners == 0)

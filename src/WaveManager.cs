@@ -38,16 +38,16 @@ public class WaveManager : MonoBehaviour
             else
             {
                 ++i;
-                string[] array = pattern.Infos.name.Split(NindashTools.PatternNameSplitters, StringSplitOptions.RemoveEmptyEntries);
-                m_infoDictionnary.Add(array[0], pattern);
+                string[] nameParts = pattern.Infos.name.Split(NindashTools.PatternNameSplitters, StringSplitOptions.RemoveEmptyEntries);
+                m_infoDictionnary.Add(nameParts[0], pattern);
             }
         }
 
         // get grave manager
-        var findWithTag = GameObject.FindWithTag("GraveManager");
-        if (findWithTag != null)
+        var graveManagerObject = GameObject.FindWithTag("GraveManager");
+        if (graveManagerObject != null)
         {
-            m_graveManager = findWithTag.GetComponent<GraveManager>();
+            m_graveManager = graveManagerObject.GetComponent<GraveManager>();
         }
     }
 
@@ -65,25 +65,25 @@ public class WaveManager : MonoBehaviour
     /// Example: spacing 2, first pattern max 3 gives offset 5; a second with min -1, max 4 is
     /// raised by 1 and adds 2+4+1=7.
     /// </summary>
-    public Wave CreateWave(WaveInformation waveInformation, Transform spawnCenter, LevelType levelType, float levelInfo)
+    public Wave CreateWave(WaveInformation waveInformation, Transform spawnCenter, LevelType levelType, float timer)
     {
 		RefreshGravePoint();
 
         Wave nextWave = new Wave();
-        nextWave.SetLevelType(levelType, levelInfo);
+        nextWave.SetLevelType(levelType, timer);
 
 		if (levelType != LevelType.Pentacle)
 		{
 	        //Compute spawn center
 	        float heightmodifier = 0;
-	        foreach (var pattern in waveInformation.PatternNames)
+	        foreach (var patternName in waveInformation.PatternNames)
 	        {
-	            if (!m_infoDictionnary.ContainsKey(pattern))
+	            if (!m_infoDictionnary.ContainsKey(patternName))
 	            {
-	                Debug.LogError("Pattern not found: " + pattern);
+	                Debug.LogError("Pattern not found: " + patternName);
 	                continue;
 	            }
-	            Pattern localPattern = m_infoDictionnary[pattern];
+	            Pattern localPattern = m_infoDictionnary[patternName];
 	            RuntimePattern runtime = localPattern.CreateFromInfo();
 
 	            //Recentre
@@ -126,15 +126,15 @@ public class WaveManager : MonoBehaviour
 		{
 			// Pentacle waves only queue the patterns; Wave builds them one at a time as each one
 			// is cleared.
-			foreach (var pattern in waveInformation.PatternNames)
+			foreach (var patternName in waveInformation.PatternNames)
 			{
-				if (!m_infoDictionnary.ContainsKey(pattern))
+				if (!m_infoDictionnary.ContainsKey(patternName))
 				{
-					Debug.LogError("Pattern not found: " + pattern);
+					Debug.LogError("Pattern not found: " + patternName);
 					continue;
 				}
-				Pattern localPattern = m_infoDictionnary[pattern];
-				foreach (var enemySpawner in localPattern.Infos.GetComponentsInChildren<EnemyInfo>())
+				Pattern localPattern = m_infoDictionnary[patternName];
+				foreach (var enemyInfo in localPattern.Infos.GetComponentsInChildren<EnemyInfo>())
 				{
 					nextWave.MaxEnemiesCount++;
 				}
@@ -164,48 +164,48 @@ public class WaveManager : MonoBehaviour
 	/// Same layout as CreateWave, but enemies are created directly with no spawners, and
 	/// MaxEnemiesCount is left at 0.
 	/// </summary>
-	public Wave CreateWaveDirect(WaveInformation waveInformation, Transform spawnCenter, LevelType levelType, float levelInfo)
+	public Wave CreateWaveDirect(WaveInformation waveInformation, Transform spawnCenter, LevelType levelType, float timer)
     {
 		RefreshGravePoint();
 		
 		Wave nextWave = new Wave();
-        nextWave.SetLevelType(levelType, levelInfo);
+        nextWave.SetLevelType(levelType, timer);
         if (levelType != LevelType.Pentacle)
         {
             //Compute spawn center
             float heightmodifier = 0;
-            foreach (var pattern in waveInformation.PatternNames)
+            foreach (var patternName in waveInformation.PatternNames)
             {
-                if (!m_infoDictionnary.ContainsKey(pattern))
+                if (!m_infoDictionnary.ContainsKey(patternName))
                 {
-                    Debug.LogError("Pattern not found: " + pattern);
+                    Debug.LogError("Pattern not found: " + patternName);
                     continue;
                 }
-                Pattern localPattern = m_infoDictionnary[pattern];
+                Pattern localPattern = m_infoDictionnary[patternName];
                 RuntimePattern runtime = localPattern.DirectCreateFromInfo();
 
                 //Recentre
                 float max = 0;
                 float min = 0;
-                foreach (var enemySpawner in runtime.enemies)
+                foreach (var enemy in runtime.enemies)
                 {
-                    max = Mathf.Max(enemySpawner.transform.position.y, max);
-                    min = Mathf.Min(enemySpawner.transform.position.y, min);
+                    max = Mathf.Max(enemy.transform.position.y, max);
+                    min = Mathf.Min(enemy.transform.position.y, min);
 
 
-                    if (!enemySpawner.FixInWorld)
+                    if (!enemy.FixInWorld)
                     {
-                        enemySpawner.transform.position += spawnCenter.transform.position - Vector3.down * heightmodifier;
+                        enemy.transform.position += spawnCenter.transform.position - Vector3.down * heightmodifier;
                     }
                 }
 
                 if (nextWave.AllPatterns.Count > 0)
                 {
-                    foreach (var enemySpawner in runtime.enemies)
+                    foreach (var enemy in runtime.enemies)
                     {
-                        if (!enemySpawner.FixInWorld)
+                        if (!enemy.FixInWorld)
                         {
-                            enemySpawner.transform.position += Vector3.down * min;
+                            enemy.transform.position += Vector3.down * min;
                         }
                     }
                 }
@@ -220,14 +220,14 @@ public class WaveManager : MonoBehaviour
         }
         else
         {
-            foreach (var pattern in waveInformation.PatternNames)
+            foreach (var patternName in waveInformation.PatternNames)
             {
-                if(!m_infoDictionnary.ContainsKey(pattern))
+                if(!m_infoDictionnary.ContainsKey(patternName))
                 {
-                    Debug.LogError("Pattern not found: "+pattern);
+                    Debug.LogError("Pattern not found: "+patternName);
                     continue;
                 }
-                Pattern localPattern = m_infoDictionnary[pattern];
+                Pattern localPattern = m_infoDictionnary[patternName];
                 nextWave.AddPentaclePattern(localPattern, spawnCenter.transform.position);
             }
         }
