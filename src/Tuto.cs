@@ -93,14 +93,14 @@ public class Tuto : LevelWaveControler
     {
         // Each check runs in turn within one call, so a step that increments m_tutoStep also lets
         // the next step's update run in the same frame.
-        if (m_tutoStep == 0) UpdateStep0(dt);
-        if (m_tutoStep == 1) UpdateStep1(dt);
-        if (m_tutoStep == 2) UpdateStep0(dt);
-        if (m_tutoStep == 3) UpdateStep1(dt);
-        if (m_tutoStep == 4) UpdateStep2(dt);
+        if (m_tutoStep == 0) UpdateComboStep(dt);
+        if (m_tutoStep == 1) UpdateWaitWaveStep(dt);
+        if (m_tutoStep == 2) UpdateComboStep(dt);
+        if (m_tutoStep == 3) UpdateWaitWaveStep(dt);
+        if (m_tutoStep == 4) UpdateLeftTapStep(dt);
         // The else pairs only with the step 5 test, so base.UpdateRunning runs every frame except
         // during step 5.
-        if (m_tutoStep == 5) UpdateStep3(dt);
+        if (m_tutoStep == 5) UpdateRightTapStep(dt);
         else base.UpdateRunning(dt);
 
 
@@ -109,7 +109,7 @@ public class Tuto : LevelWaveControler
 
     }
 
-    private void UpdateStep0(float dt)
+    private void UpdateComboStep(float dt)
     {
         Ninja.LockInput(false);
         
@@ -235,7 +235,7 @@ public class Tuto : LevelWaveControler
     /// <summary>
     /// As soon as the next wave exists, all pointers are hidden and the step advances.
     /// </summary>
-    private void UpdateStep1(float dt)
+    private void UpdateWaitWaveStep(float dt)
     {
         if (m_currentWave != null)
         {
@@ -247,7 +247,7 @@ public class Tuto : LevelWaveControler
         }
     }
 
-    private void UpdateStep2(float dt)
+    private void UpdateLeftTapStep(float dt)
     {
         Ninja.LockInput(true);
 
@@ -328,7 +328,7 @@ public class Tuto : LevelWaveControler
         Ninja.transform.position = transformPosition;
     }
 
-    private void UpdateStep3(float dt)
+    private void UpdateRightTapStep(float dt)
     {
 		Ninja.LockInput(true);
 
