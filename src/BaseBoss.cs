@@ -487,9 +487,9 @@ public class Boss01 : BaseBoss
 
 
 		// Picks evenly among the waves of that difficulty; a Random.value of 1 keeps the last one.
-		BossWaveInformation b = adequateWaves[Mathf.Min((int)(Random.value *adequateWaves.Count), adequateWaves.Count - 1)];
+		BossWaveInformation waveInformation = adequateWaves[Mathf.Min((int)(Random.value *adequateWaves.Count), adequateWaves.Count - 1)];
 
-		m_currentWave = m_waveControler.CreateWaveDirect(b, WaveSpawnCenter, LevelType.Boss, 0f);
+		m_currentWave = m_waveControler.CreateWaveDirect(waveInformation, WaveSpawnCenter, LevelType.Boss, 0f);
 		m_currentWave.SetLevelType(LevelType.Boss, 0f);
 
 		foreach(RuntimePattern rp in m_currentWave.AllPatterns)

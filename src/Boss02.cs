@@ -548,15 +548,15 @@ public class Boss02 : BaseBoss
         // first one.
         for (int i = 0; i < pattern.Infos.GetComponentsInChildren<EnemyInfo>().Length; i++)
         {
-            var p = pattern.Infos.GetComponentsInChildren<EnemyInfo>()[i];
-            BabySpawnInformation sp = new BabySpawnInformation();
-            sp.Position = p.transform.localPosition;
-            sp.delay = TimeBetweenBaby;
+            var enemyInfo = pattern.Infos.GetComponentsInChildren<EnemyInfo>()[i];
+            BabySpawnInformation spawnInformation = new BabySpawnInformation();
+            spawnInformation.Position = enemyInfo.transform.localPosition;
+            spawnInformation.delay = TimeBetweenBaby;
 
             if (i == 0)
-                sp.delay += initialDelay;
+                spawnInformation.delay += initialDelay;
 
-            m_nextSpawnPosition.Add(sp);
+            m_nextSpawnPosition.Add(spawnInformation);
         }
     }
 
@@ -662,15 +662,15 @@ public class Boss02 : BaseBoss
     /// </summary>
     IEnumerator HittedCoroutine()
     {
-        foreach (var p in m_Parts)
+        foreach (var part in m_Parts)
         {
-            p.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+            part.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
         }
         yield return new WaitForSeconds(0.1f);
 
-        foreach (var p in m_Parts)
+        foreach (var part in m_Parts)
         {
-            p.color = new Color(0, 0, 0, 1.0f);
+            part.color = new Color(0, 0, 0, 1.0f);
         }
     }
 

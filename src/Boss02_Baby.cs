@@ -90,8 +90,8 @@ public class Boss02_Baby : BaseEnemy
             }
 
             // Leaving the viewport while flying counts as a miss for the boss.
-            var p = (Vector2)ViewportPosition();
-            if (p.x < 0 || p.x > 1.0f || p.y < 0 || p.y > 1.0f)
+            var viewportPosition = (Vector2)ViewportPosition();
+            if (viewportPosition.x < 0 || viewportPosition.x > 1.0f || viewportPosition.y < 0 || viewportPosition.y > 1.0f)
             {
                 m_owner.MissedByBaby();
                 m_destroyed = true;

@@ -177,20 +177,20 @@ public class DecorCollision : MonoBehaviour, iNinjaCollider
         m_predashed = false;
         // Mathf.Sign gives 1 or -1 by the side the ninja struck from, and 1 when both x values
         // match, so the tilt direction flips with that side.
-        float r = Mathf.Sign(NinjaCollisionPosition.x - transform.position.x);
+        float side = Mathf.Sign(NinjaCollisionPosition.x - transform.position.x);
         
-        TweenRotation.AddTween(gameObject, Vector3.back * 5 * r, - Vector3.back * 5 * r, 0.5f, SmoothKeyframes.ToArray());
+        TweenRotation.AddTween(gameObject, Vector3.back * 5 * side, - Vector3.back * 5 * side, 0.5f, SmoothKeyframes.ToArray());
     }
 
     private void OnStrikeSolid()
     {
         m_predashed = false;
         Vector3 direction = (NinjaCollisionPosition - transform.position).normalized;
-        float r = Mathf.Sign(NinjaCollisionPosition.x - transform.position.x);
+        float side = Mathf.Sign(NinjaCollisionPosition.x - transform.position.x);
         // Rotates the approach direction by 90 degrees, so the shove runs across the strike line,
         // with its sign flipped by side like the smooth tilt.
         direction = new Vector3(-direction.y, direction.x, direction.z);
-        TweenPosition.AddTween(TweenTarget, 1.0f * direction * r, -1.0f * direction * r, 0.25f, SolidKeyframes.ToArray());
+        TweenPosition.AddTween(TweenTarget, 1.0f * direction * side, -1.0f * direction * side, 0.25f, SolidKeyframes.ToArray());
     }
 
     private void OnStrikeStopper()
