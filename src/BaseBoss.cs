@@ -1,7 +1,7 @@
 /*
  * Drives a boss that fades in at a gate and then cycles through three states: Out while it jumps
  * off and falls back, Striking while a wave it spawned is still alive, and Hittable while it lies
- * stunned. Initialise must run before Playìntro or StartGame, since it caches the controllers, the
+ * stunned. Initialise must run before PlayIntro or StartGame, since it caches the controllers, the
  * ninja and the sprite parts. Advance dispatches on State each frame. The Out state does nothing
  * by itself, and FallIn moves the boss into whichever state m_nextState holds. Death runs a
  * coroutine that tints the ambient colour, gives skulls and submits an achievement.
@@ -53,7 +53,7 @@ public class BaseBoss : BaseEnemy
 		m_ninja.xBorderLimit = Camera.main.WorldToViewportPoint(LeftNinjaBorder.transform.position).x;
 
 		m_Parts = SpritesRoot.GetComponentsInChildren<SpriteRenderer>().ToList();
-		// The shadow and every sprite part start fully transparent so Playìntro can fade them in.
+		// The shadow and every sprite part start fully transparent so PlayIntro can fade them in.
 		Shadow.color = new Color(1f, 1f, 1f, 0f);
 		foreach(SpriteRenderer spr in m_Parts)
 		{
@@ -66,7 +66,7 @@ public class BaseBoss : BaseEnemy
 	/// shadow only to 0.75 alpha), then a 1 s tint from white to black that runs during the final 2
 	/// s wait. In the tutorial the gate stays open.
 	/// </summary>
-	public IEnumerator Playìntro()
+	public IEnumerator PlayIntro()
 	{
 		GateAnimator.enabled = true;
 

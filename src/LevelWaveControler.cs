@@ -146,7 +146,7 @@ public class LevelWaveControler : MonoBehaviour
 		}
 		else if (LevelType == LevelType.Boss)
 		{
-			yield return Boss.Playìntro();
+			yield return Boss.PlayIntro();
 			SetRunning();
 		}
 		else

@@ -62,7 +62,7 @@ public class Tuto : LevelWaveControler
     {
 
         m_UIRoot.Prepare(LevelType, Ninja.HasShield);
-        yield return Boss.Playìntro();
+        yield return Boss.PlayIntro();
 
         Boss.GetComponent<Animator>().SetTrigger("Jump");
 
