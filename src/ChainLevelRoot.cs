@@ -51,7 +51,7 @@ public class ChainLevelRoot : MonoBehaviour
 	/// PrivateActivate saves, though both follow the same three rules.
 	/// </summary>
 	private int m_shurikenCount;
-	private int m_totalLifeTime = 0;
+	private int m_totalLife = 0;
 	private int m_score = 250;
 	private int m_scoreTreshold = 25;
 	/// <summary>
@@ -118,7 +118,7 @@ public class ChainLevelRoot : MonoBehaviour
 		m_score = score;
 		m_scoreTreshold = scoreTreshold;
 		m_remainingLife = remainingLife;
-		m_totalLifeTime = totalLife;
+		m_totalLife = totalLife;
 		m_win = victory;
 		// A total of one life means endless mode, which shows one heart and the endless text
 		// instead of the level id.
@@ -181,7 +181,7 @@ public class ChainLevelRoot : MonoBehaviour
 		// threshold of 250 saves 2. A loss saves nothing.
 		if (m_win){
 			shurikenCount++;
-			if (m_remainingLife == m_totalLifeTime)
+			if (m_remainingLife == m_totalLife)
 				shurikenCount++;
 			if (m_score >= m_scoreTreshold)
 				shurikenCount++;
@@ -227,14 +227,14 @@ public class ChainLevelRoot : MonoBehaviour
 		// 2, the first heart is white and the second black.
 		Heart01.color = m_remainingLife > 0 ? Color.white : Color.black;
 		TweenScale.AddTween (Heart01.gameObject, Vector3.one * 0.5f, Vector3.one, 0.1f, frames.ToArray ());
-		if (m_totalLifeTime > 1) {
+		if (m_totalLife > 1) {
 			if (!m_skiped) {
 				yield return new WaitForSeconds (0.15f);
 			}
 			Heart02.color = m_remainingLife > 1 ? Color.white : Color.black;
 			TweenScale.AddTween (Heart02.gameObject, Vector3.one * 0.5f, Vector3.one, 0.1f, frames.ToArray ());
 		}
-		if (m_remainingLife == m_totalLifeTime){
+		if (m_remainingLife == m_totalLife){
 			m_shurikenCount++;
 			Animator.SetInteger("Shuriken", m_shurikenCount);
 		}

@@ -60,10 +60,10 @@ public class CollectionInfoPanel : MonoBehaviour
 	{
 		// Needs a Canvas on the same object; a high sorting order keeps the popup drawn over the
 		// rest of the UI.
-		Canvas a_canvas = GetComponent<Canvas>();
-		a_canvas.worldCamera = Camera.main;
-		a_canvas.sortingLayerName = "UI";
-		a_canvas.sortingOrder = 1000;
+		Canvas canvas = GetComponent<Canvas>();
+		canvas.worldCamera = Camera.main;
+		canvas.sortingLayerName = "UI";
+		canvas.sortingOrder = 1000;
 	}
 
 	/// <summary>

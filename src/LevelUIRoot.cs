@@ -149,12 +149,12 @@ public class LevelUIRoot : MonoBehaviour
         {
             // Each side bar moves in by half of the aspect excess scaled by 592. Example: aspect
             // 0.75 against 0.5625 gives 0.1875 × 592 = 111, so each bar shifts 55.5 units.
-            float zob = (Camera.main.aspect - ratio)* 592;
-            LeftBlack.transform.localPosition = new Vector3(zob / 2, 0, 0);
+            float sideOffset = (Camera.main.aspect - ratio)* 592;
+            LeftBlack.transform.localPosition = new Vector3(sideOffset / 2, 0, 0);
             LeftBlack.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
-            RightBlack.transform.localPosition = new Vector3(-zob / 2, 0, 0); ;
+            RightBlack.transform.localPosition = new Vector3(-sideOffset / 2, 0, 0); ;
             RightBlack.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
-            Debug.Log(zob);
+            Debug.Log(sideOffset);
         }
     }
 

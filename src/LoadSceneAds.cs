@@ -51,12 +51,12 @@ public class LoadSceneAds : MonoBehaviour
             // does not shorten it.
             GlobalsVariables.NextAdTime = Time.realtimeSinceStartup + 600f;
             Debug.Log("ShowInterstitial");
-            GameObject musicControler = GameObject.FindGameObjectWithTag("MusicControler");
-            AudioGlobalControler audioManager = null;
-            if (musicControler != null)
+            GameObject musicObject = GameObject.FindGameObjectWithTag("MusicControler");
+            AudioGlobalControler musicControler = null;
+            if (musicObject != null)
             {
-                audioManager = musicControler.GetComponent<AudioGlobalControler>();
-                audioManager.StopMusic();
+                musicControler = musicObject.GetComponent<AudioGlobalControler>();
+                musicControler.StopMusic();
             }
             // Load runs as the completion callback, so the scene changes only after the
             // interstitial finishes.

@@ -201,11 +201,11 @@ public class ScoringLevel : MonoBehaviour {
     /// </summary>
     public void Activate(bool victory, int score, int scoreTreshold, int totalLife, int remainingLife,bool alreadyRevived) {
         //music
-        var go = GameObject.FindGameObjectWithTag("MusicControler");
-        AudioGlobalControler mc = null;
-        if(go != null){
-            mc = go.GetComponent<AudioGlobalControler>();
-            mc.StopMusic();
+        var musicObject = GameObject.FindGameObjectWithTag("MusicControler");
+        AudioGlobalControler musicControler = null;
+        if(musicObject != null){
+            musicControler = musicObject.GetComponent<AudioGlobalControler>();
+            musicControler.StopMusic();
         }
 
         m_score = score;

@@ -30,7 +30,7 @@ public class SelectModeSwapBtn : MonoBehaviour
     {
         RectTransform selectedR;
         RectTransform unSelectedR;
-        bool realStory = false;
+        bool storyInFront = false;
 
         // Both buttons are locked only while a swap slides, so a click then is dropped.
         if (!StoryButton.interactable && !EndlessButton.interactable)
@@ -46,7 +46,7 @@ public class SelectModeSwapBtn : MonoBehaviour
         // Story ends up selected.
         if (!StoryButton.interactable)
         {
-            realStory = true;
+            storyInFront = true;
             selectedR = EndlessButton.GetComponent<RectTransform>();
             unSelectedR = StoryButton.GetComponent<RectTransform>();
         }
@@ -66,10 +66,10 @@ public class SelectModeSwapBtn : MonoBehaviour
         yield return new WaitForSeconds(tweenDuration);
 
         // Only the button now in front takes raycasts, so the faded one cannot catch clicks.
-        StoryButton.interactable = realStory;
-        StoryButton.GetComponent<Image>().raycastTarget = realStory;
+        StoryButton.interactable = storyInFront;
+        StoryButton.GetComponent<Image>().raycastTarget = storyInFront;
 
-        EndlessButton.interactable = !realStory;
-        EndlessButton.GetComponent<Image>().raycastTarget = !realStory;
+        EndlessButton.interactable = !storyInFront;
+        EndlessButton.GetComponent<Image>().raycastTarget = !storyInFront;
     }
 }

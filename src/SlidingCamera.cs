@@ -142,8 +142,8 @@ public class SlidingCamera : MonoBehaviour {
 			m_dragMask = Vector3.zero;
 			m_inputUsed = false;
 			m_slidPositionOnPress = transform.localPosition;
-            float pouetTime = Time.realtimeSinceStartup - InputManager.instance.PressedTime;
-            if(pouetTime < .2f)
+            float pressDuration = Time.realtimeSinceStartup - InputManager.instance.PressedTime;
+            if(pressDuration < .2f)
             {
                 Vector3 deltaPos    = Camera.main.ScreenToWorldPoint(m_pressedPosition) - Camera.main.ScreenToWorldPoint(Input.mousePosition);
 

@@ -79,12 +79,12 @@ public class StorySelection : MonoBehaviour
 
 			// Once true, it stays true: every later level shows no skeleton, after the first
 			// unsaved level that has BlocProgression.
-			bool skeletonNumber = false;
+			bool progressionBlocked = false;
 
 			// Starts true so that the first unsaved level becomes the focus, for example level 5
 			// when levels 1 to 4 are saved. It is reset on every saved level, so a later unsaved
 			// level after a saved one also takes the focus.
-			bool isfind = true;
+			bool previousSaved = true;
 
 			int shurikenCount = SaveManager.CurrentShurikenCount();
 
@@ -112,7 +112,7 @@ public class StorySelection : MonoBehaviour
 				LevelSaveInformation levelInfo = SaveManager.GetInformation( info.LevelName );
 
 				bool isNotAvailable = shurikenCount < button.ShurikenRequiere;
-				button.Initialise(info.Type == LevelType.Pentacle, skeletonNumber, isNotAvailable );
+				button.Initialise(info.Type == LevelType.Pentacle, progressionBlocked, isNotAvailable );
 
 				float unusedAlpha = 0;
 
@@ -132,23 +132,23 @@ public class StorySelection : MonoBehaviour
 					button.Shuriken1.color = new Color(1, 1, 1, levelInfo.StarCount > 0 ? 1 : unusedAlpha);
 					button.Shuriken2.color = new Color(1, 1, 1, levelInfo.StarCount > 1 ? 1 : unusedAlpha);
 					button.Shuriken3.color = new Color(1, 1, 1, levelInfo.StarCount > 2 ? 1 : unusedAlpha);
-					isfind = true;
+					previousSaved = true;
 				}
 				else 
 				{
 					// Only the first unsaved level after a saved run becomes the focus. Later
 					// unsaved levels in a row are skipped.
-					if( isfind )
+					if( previousSaved )
 						m_levelToFocus = info.LevelName;
 
 					if( button.Skeleton != null )
 					{
-						button.Skeleton.SetActive(!skeletonNumber);
+						button.Skeleton.SetActive(!progressionBlocked);
 						button.ShurikenRoot.SetActive(false);
 						button.SkeletonDead.SetActive(false);
 					}
 						
-					isfind = false;
+					previousSaved = false;
 
 					button.Shuriken1.color = new Color(1, 1, 1, unusedAlpha);
 					button.Shuriken2.color = new Color(1, 1, 1, unusedAlpha);
@@ -157,7 +157,7 @@ public class StorySelection : MonoBehaviour
 
 				if( levelInfo == null && info.BlocProgression )
 				{
-					skeletonNumber = true;
+					progressionBlocked = true;
 				}
 
 				// The leading number of the name is shown, for example 16 for "Niveau0016_boss"
