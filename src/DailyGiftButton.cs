@@ -28,8 +28,7 @@ public class DailyGiftButton : MonoBehaviour {
 	public void Update()
 	{
 		System.DateTime giftDate = SaveManager.GetLastGiftDate ();
-		System.DateTime nextGift = giftDate;
-		Pastille.SetActive (System.DateTime.Now >= nextGift);
+		Pastille.SetActive (System.DateTime.Now >= giftDate);
 
 	}
 

@@ -14,7 +14,6 @@ public class IlluResizer : MonoBehaviour {
     {
         if (Camera.main.aspect > .74f)
         {
-            var rect = Illu.GetComponent<RectTransform>().rect;
             Illu.GetComponent<RectTransform>().localPosition = pos43;
             Illu.GetComponent<RectTransform>().sizeDelta = Size43;
         }

@@ -205,9 +205,7 @@ public class SlidingCamera : MonoBehaviour {
         if(m_panelIndex == i) playsound = false;
         m_panelIndex    = i;
         if (playsound) {
-            string name = "event:/UI/UI_WorldSlide";
-            Vector3 pos = new Vector3();
-            FMODUnity.RuntimeManager.PlayOneShot(name, pos);
+            FMODUnity.RuntimeManager.PlayOneShot("event:/UI/UI_WorldSlide");
         }
         m_impuls      = new Vector3( 10f * (transform.position.x - Panels[m_panelIndex].transform.position.x), 0,0);
     }

@@ -11,6 +11,6 @@ public class WorldPreview : MonoBehaviour
         Vector3 pos = Steps[index].transform.localPosition;
         // Moves the cursor only horizontally to the chosen step.
         pos.y = Cursor.transform.localPosition.y;
-        TweenPosition tween = TweenPosition.AddTween(Cursor, Cursor.transform.localPosition, pos, 0.2f);
+        TweenPosition.AddTween(Cursor, Cursor.transform.localPosition, pos, 0.2f);
     }
 }
