@@ -160,7 +160,7 @@ public class CollectionRoot : MonoBehaviour
         }
 
         // With no collectibles totalSkin is 0, giving NaN here and a divide-by-zero below.
-        CompletionImage.fillAmount = (float)skinUnlocked / (float)totalSkin;
+        CompletionImage.fillAmount = (float)skinUnlocked / totalSkin;
         // Integer percent rounded down: 7 of 9 gives 77.
         CompletionText.text = ((100 * skinUnlocked) / totalSkin).ToString();
     }

@@ -425,8 +425,8 @@ public class ScoringLevel : MonoBehaviour {
         int score = 0;
         // Counts up over 60 frames; example: score 300 gives 5 per frame, and fill 300/25 capped
         // at 1 gives 1/60 per frame.
-        float scorePerFrame = (float)m_score / 60f;
-        float finalFillAmount = Mathf.Min((float)m_score / (float)m_scoreTreshold, 1f);
+        float scorePerFrame = m_score / 60f;
+        float finalFillAmount = Mathf.Min((float)m_score / m_scoreTreshold, 1f);
         float fillPerFrame = finalFillAmount / 60f;
         EventInstance scoreBoucle = FMODUnity.RuntimeManager.CreateInstance("event:/UI/UI_ScoreCount");
         scoreBoucle.start();
