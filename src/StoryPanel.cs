@@ -40,22 +40,22 @@ public class StoryPanel : MonoBehaviour
     {
         // The world counts as full only when every button's level is saved with 3 stars; one
         // missing or lower save clears it.
-        bool forceFull = true;
+        bool worldFull = true;
         foreach (StoryButton button in Buttons)
         {
             LevelSaveInformation save = SaveManager.GetInformation(button.sceneInformation.LevelName);
             if (save == null || save.StarCount < 3)
             {
-                forceFull = false;
+                worldFull = false;
             }
         }
 
-        if (forceFull)
+        if (worldFull)
         {
             AchievementManager.UpdateStaticAchievement(worldFullAchievementID, 1);
         }
 
-        fullStar = forceFull;
+        fullStar = worldFull;
     }
 
     public bool HasButtonAvaillable()
