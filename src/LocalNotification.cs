@@ -30,7 +30,7 @@ internal class LocalNotification
     public static void SendNotification(int id, TimeSpan delay, string title, string message)
     {
         // Fractional seconds are dropped, so a delay of 90.7 seconds becomes 90.
-        SendNotification(id, (long)(int) delay.TotalSeconds, title, message);
+        SendNotification(id, (int) delay.TotalSeconds, title, message);
     }
 
     /// <summary>

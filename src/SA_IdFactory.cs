@@ -36,12 +36,9 @@ public class SA_IdFactory {
         get 
         {
             string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-            var result = new string(Enumerable.Repeat(chars, 8)
+            return new string(Enumerable.Repeat(chars, 8)
                 .Select(s => s[random.Next(s.Length)])
                 .ToArray());
-
-
-            return result;
         }
     }
 }

@@ -111,10 +111,7 @@ public class SaveManager
             return DateTime.Now;
         }
 
-        DateTime lastGiftDate = DateTime.Parse(lastGiftDateString);
-        
-
-        return lastGiftDate;
+        return DateTime.Parse(lastGiftDateString);
     }
     
     /// <summary>
@@ -313,16 +310,13 @@ public class SaveManager
     /// </summary>
     public static string GetConcatensData()
     {
-        string res = "";
-
-        res = ObscuredPrefs.GetString("Save") + "|"
+        return ObscuredPrefs.GetString("Save") + "|"
               + ObscuredPrefs.GetInt("SoulsCount") + "|"
               + ObscuredPrefs.GetString("SkinCollection") + "|"
               + ObscuredPrefs.GetString("Achievement") + "|"
               + ObscuredPrefs.GetInt("Flowers") + "|"
               + ObscuredPrefs.GetString("AllFX") + "|"
               + ObscuredPrefs.GetString("AllAura");
-        return res;
     }
 
     public static void SaveCloudData()
@@ -753,9 +747,6 @@ public class SaveManager
     
     public static void LoadSkin()
     {
-        m_collectedSkin = new List<string>();
-
-
         // "Skin000" is the default only when no collection is stored.
         m_collectedSkin = ObscuredPrefs.GetString("SkinCollection", "Skin000").Split(' ').ToList();
         

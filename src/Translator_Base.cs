@@ -109,7 +109,7 @@ public class TranslationBase : MonoBehaviour {
     string GetLangExtension() {
         if(Application.systemLanguage == SystemLanguage.French)
             return "FR";
-        return "EN"; ;
+        return "EN";
     }
 
    
@@ -216,8 +216,7 @@ public class EncyclopediaPages {
     }
 
     public void Add(Definition newDef) {
-        Definition def = newDef as Definition;
-        Translation.Add(def);
+        Translation.Add(newDef);
     }
 
     public Definition GetDefinitionFromKey(string key) {

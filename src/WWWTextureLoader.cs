@@ -17,8 +17,7 @@ public class WWWTextureLoader : MonoBehaviour {
     public event Action<Texture2D> OnLoad = delegate {};
 
     public static WWWTextureLoader Create() {
-        var loader =  new GameObject("WWWTextureLoader").AddComponent<WWWTextureLoader>();
-        return loader;
+        return new GameObject("WWWTextureLoader").AddComponent<WWWTextureLoader>();
     }
 
     public void LoadTexture(string url) {

@@ -318,9 +318,7 @@ namespace Pelnerix.CrossPromo
             // Integer Range excludes its upper bound, so the index falls inside the candidate
             // list.
             var randomPick = UnityEngine.Random.Range(0, remoteDatas.Count);
-            var currentGame = remoteDatas[randomPick].AppName;
-            
-            return currentGame;
+            return remoteDatas[randomPick].AppName;
         }
 
         #endregion
