@@ -53,12 +53,13 @@ public class AdManager : MonoBehaviour
 
     public bool IsAdAvailable()
     {
-        // l is the index just before the current one, wrapping around. For example, with 3
-        // providers and index 0, l is 2, so the loop tries every provider at most once.
-        var l = (m_localProviderID - 1 + Providers.Count) % Providers.Count;
-        while (!Providers[m_localProviderID].IsAdAvailable() && l != m_localProviderID)
+        // lastProviderID is the index just before the current one, wrapping around. For example,
+        // with 3 providers and index 0, lastProviderID is 2, so the loop tries every provider at
+        // most once.
+        var lastProviderID = (m_localProviderID - 1 + Providers.Count) % Providers.Count;
+        while (!Providers[m_localProviderID].IsAdAvailable() && lastProviderID != m_localProviderID)
         {
-            Debug.Log("Provider id: " + m_localProviderID + " : " + l);
+            Debug.Log("Provider id: " + m_localProviderID + " : " + lastProviderID);
             m_localProviderID = ((m_localProviderID + 1) % Providers.Count);
         }
 
@@ -83,11 +84,11 @@ public class AdManager : MonoBehaviour
 
     public bool IsInterstitialReady()
     {
-        var l = (m_localProviderID - 1 + Providers.Count) % Providers.Count;
-        while (!Providers[m_localProviderID].IsInterstitialReady() && l != m_localProviderID)
+        var lastProviderID = (m_localProviderID - 1 + Providers.Count) % Providers.Count;
+        while (!Providers[m_localProviderID].IsInterstitialReady() && lastProviderID != m_localProviderID)
         {
             m_localProviderID = ((m_localProviderID + 1) % Providers.Count);
-            Debug.Log("Provider id: " + m_localProviderID + " : " + l);
+            Debug.Log("Provider id: " + m_localProviderID + " : " + lastProviderID);
         }
 
         return Providers[m_localProviderID].IsInterstitialReady();

@@ -34,7 +34,7 @@ public class NotificationManager
     /// <summary>
     /// Next id to use during a run; each Daily or Skin action takes it and increments it.
     /// </summary>
-    private static int _currentIdTmp = 0;
+    private static int _nextId = 0;
 
     /// <summary>
     /// A missing key reads as enabled, and otherwise only the stored value 1 counts;
@@ -104,7 +104,7 @@ public class NotificationManager
         // Cancels by id from 0 to _maxId inclusive, so with a saved count of 2, ids 0, 1 and 2 are
         // cancelled.
         CancelNotificationsThread();
-        _currentIdTmp = 0;
+        _nextId = 0;
 
         if (PushAllowed)
         {
@@ -141,10 +141,10 @@ public class NotificationManager
 
     private static void ComputeSkinNotification()
     {
-        GameObject obj = GameObject.FindWithTag("CollectionRoot");
-        if (obj != null)
+        GameObject collectionRootObject = GameObject.FindWithTag("CollectionRoot");
+        if (collectionRootObject != null)
         {
-            CollectionRoot root = obj.GetComponent<CollectionRoot>();
+            CollectionRoot root = collectionRootObject.GetComponent<CollectionRoot>();
             NinjaVisualUI visualUi = root.NinjaPanel.GetFirstReachableSkin();
             if (visualUi == null)
                 return;
@@ -174,7 +174,7 @@ public class NotificationManager
 
     public static void SetCurentId()
     {
-        CurrentId = _currentIdTmp;
+        CurrentId = _nextId;
         _alreadyNotifying = false;
     }
 
@@ -197,14 +197,14 @@ public class NotificationManager
     #region Daily Notification
     /// <summary>
     /// These are public static fields, so each wording can be replaced; every call consumes one id
-    /// from _currentIdTmp.
+    /// from _nextId.
     /// </summary>
     public static Action<long> Daily1 =
-        t => { LocalNotification.SendNotification(_currentIdTmp++, t, TranslationBase.Instance.GetTranslationFor("Notification_Daily_Title1"), TranslationBase.Instance.GetTranslationFor("Notification_Daily_Message1"), true, true, true); };
+        t => { LocalNotification.SendNotification(_nextId++, t, TranslationBase.Instance.GetTranslationFor("Notification_Daily_Title1"), TranslationBase.Instance.GetTranslationFor("Notification_Daily_Message1"), true, true, true); };
     public static Action<long> Daily2 =
-        t => { LocalNotification.SendNotification(_currentIdTmp++, t, TranslationBase.Instance.GetTranslationFor("Notification_Daily_Title2"), TranslationBase.Instance.GetTranslationFor("Notification_Daily_Message2"), true, true, true); };
+        t => { LocalNotification.SendNotification(_nextId++, t, TranslationBase.Instance.GetTranslationFor("Notification_Daily_Title2"), TranslationBase.Instance.GetTranslationFor("Notification_Daily_Message2"), true, true, true); };
     public static Action<long> Daily3 =
-        t => { LocalNotification.SendNotification(_currentIdTmp++, t, TranslationBase.Instance.GetTranslationFor("Notification_Daily_Title3"), TranslationBase.Instance.GetTranslationFor("Notification_Daily_Message3"), true, true, true); };
+        t => { LocalNotification.SendNotification(_nextId++, t, TranslationBase.Instance.GetTranslationFor("Notification_Daily_Title3"), TranslationBase.Instance.GetTranslationFor("Notification_Daily_Message3"), true, true, true); };
     #endregion
 
     #region Skin Notification
@@ -213,11 +213,11 @@ public class NotificationManager
     /// amount; every message gets the amount, then the name.
     /// </summary>
     public static Action<long, string, int> Skin1 =
-        (t, s, a) => { LocalNotification.SendNotification(_currentIdTmp++, t, TranslationBase.Instance.GetTranslationFor("Notification_Skin_Title1"), TranslationBase.Instance.GetTranslationFor("Notification_Skin_Message1", a, s), true, true, true); };
+        (t, s, a) => { LocalNotification.SendNotification(_nextId++, t, TranslationBase.Instance.GetTranslationFor("Notification_Skin_Title1"), TranslationBase.Instance.GetTranslationFor("Notification_Skin_Message1", a, s), true, true, true); };
     public static Action<long, string, int> Skin2 =
-        (t, s, a) => { LocalNotification.SendNotification(_currentIdTmp++, t, TranslationBase.Instance.GetTranslationFor("Notification_Skin_Title2", s), TranslationBase.Instance.GetTranslationFor("Notification_Skin_Message2", a, s), true, true, true); };
+        (t, s, a) => { LocalNotification.SendNotification(_nextId++, t, TranslationBase.Instance.GetTranslationFor("Notification_Skin_Title2", s), TranslationBase.Instance.GetTranslationFor("Notification_Skin_Message2", a, s), true, true, true); };
     public static Action<long, string, int> Skin3 =
-        (t, s, a) => { LocalNotification.SendNotification(_currentIdTmp++, t, TranslationBase.Instance.GetTranslationFor("Notification_Skin_Title3", s, a), TranslationBase.Instance.GetTranslationFor("Notification_Skin_Message3", a, s), true, true, true); };
+        (t, s, a) => { LocalNotification.SendNotification(_nextId++, t, TranslationBase.Instance.GetTranslationFor("Notification_Skin_Title3", s, a), TranslationBase.Instance.GetTranslationFor("Notification_Skin_Message3", a, s), true, true, true); };
     #endregion
     
     private static bool _alreadyNotifying;

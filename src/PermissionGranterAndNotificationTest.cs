@@ -37,8 +37,8 @@ public class PermissionGranterAndNotificationTest : MonoBehaviour
         NotificationManager.CancelNotifications();
     }
 
-    void OnYes(string obj)
+    void OnYes(string permission)
     {
-        StatusText.text = "Permission granted !\n" + obj;
+        StatusText.text = "Permission granted !\n" + permission;
     }
 }

@@ -74,9 +74,9 @@ public class SaveManagerFX
 
         m_AuraOwnedIDs = new List<int>();
 
-        string[] FXIDs = save.Split(new char[] { ',' });
+        string[] auraIDs = save.Split(new char[] { ',' });
 
-        foreach (string id in FXIDs)
+        foreach (string id in auraIDs)
         {
             if (string.IsNullOrEmpty(id)) continue;
 
@@ -96,17 +96,17 @@ public class SaveManagerFX
     {
         LoadAuras();
 
-        string[] FXIDs = dataStringValue.Split(new char[] { ',' });
+        string[] auraIDs = dataStringValue.Split(new char[] { ',' });
 
-        foreach (string id in FXIDs)
+        foreach (string id in auraIDs)
         {
             if (string.IsNullOrEmpty(id)) continue;
 
-            int fxId = -1;
+            int auraId = -1;
 
-            if (Int32.TryParse(id, out fxId) && !m_AuraOwnedIDs.Contains(fxId))
+            if (Int32.TryParse(id, out auraId) && !m_AuraOwnedIDs.Contains(auraId))
             {
-                m_AuraOwnedIDs.Add(fxId);
+                m_AuraOwnedIDs.Add(auraId);
             }
         }
     }

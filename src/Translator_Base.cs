@@ -67,8 +67,8 @@ public class TranslationBase : MonoBehaviour {
             translationTxt = GetTradInBase(enBase, txtToTranslate, parameters);
         }
         if (translationTxt == txtToTranslate || string.IsNullOrEmpty(translationTxt)) {
-            Encyclopedia base2 = GetEncyclopedia("FR");
-            translationTxt = GetTradInBase(base2, txtToTranslate, parameters);
+            Encyclopedia frBase = GetEncyclopedia("FR");
+            translationTxt = GetTradInBase(frBase, txtToTranslate, parameters);
         }
         return translationTxt;
     }
