@@ -302,11 +302,11 @@ public class Ninja : MonoBehaviour
     /// <summary>
     /// Raised when the skin is changed.
     /// </summary>
-    /// <param name="Skin"></param>
-    public void OnSkinChanged(NinjaSkin Skin)
+    /// <param name="skin"></param>
+    public void OnSkinChanged(NinjaSkin skin)
     {
-        VisualFX.OnSkinChanged(Skin);
-        Visual.SetMaterial(Skin.material);
+        VisualFX.OnSkinChanged(skin);
+        Visual.SetMaterial(skin.material);
     }
 
     /// <summary>
@@ -438,7 +438,7 @@ public class Ninja : MonoBehaviour
             var worldpos = m_mainCamera.ScreenToWorldPoint(InputManager.instance.MousePressPosition);
             m_touchedPoints.Add(worldpos);
 
-            m_clickFXPool.ActivatePooledObject(new Vector3(worldpos.x, worldpos.y, 0), new Quaternion(0, 0, 0, 1));
+            m_clickFXPool.ActivatePooledObject(new Vector3(worldpos.x, worldpos.y, 0), Quaternion.identity);
 
         }
         // Starts at most one queued dash per frame, and only when no dash is in progress.
@@ -469,8 +469,8 @@ public class Ninja : MonoBehaviour
                     if (!m_collisionInformation[i].Collider.IsDecor())
                     {
                         // Freezes only when the ninja is below 80% of screen height.
-                        Vector3 t = m_mainCamera.WorldToViewportPoint(transform.position);
-                        if (t.y < 0.8f)
+                        Vector3 viewportPosition = m_mainCamera.WorldToViewportPoint(transform.position);
+                        if (viewportPosition.y < 0.8f)
                         {
                             CallFreeze(0.5f);
                         }
@@ -486,12 +486,11 @@ public class Ninja : MonoBehaviour
         {
             colliders[i].OnStrike(this);
         }
-        float timeReduction = 1;
 
         {
             // Eases local time back to 1 at 5 per second, clamped to [0.1, 1]. For example, from
             // 0.1 it reaches 1 after about 0.18 s.
-            m_localDT = Mathf.Clamp(m_localDT + Time.deltaTime * 5 * timeReduction, 0.1f, 1);
+            m_localDT = Mathf.Clamp(m_localDT + Time.deltaTime * 5, 0.1f, 1);
             float real_dt = dt;
             // Local time scales movement only when GlobalSlowMotion is off.
             if (!GlobalSlowMotion)
@@ -555,7 +554,7 @@ public class Ninja : MonoBehaviour
         // Flattened to the ninja's z so the direction stays in the 2D plane.
         clicWorldPoint.z = transform.position.z;
         Vector3 direction = (clicWorldPoint - transform.position).normalized;
-        var kun = m_kunaiPool.ActivatePooledObject(transform.position, Quaternion.identity);
+        var kunaiObject = m_kunaiPool.ActivatePooledObject(transform.position, Quaternion.identity);
 
         // Each throw ends the current combo and counts as a dash for listeners.
         if(OnComboEnded != null)
@@ -572,7 +571,7 @@ public class Ninja : MonoBehaviour
         {
             m_kunais = new List<NinjaKunai>();
         }
-        var ninjaKunai = kun.GetComponent<NinjaKunai>();
+        var ninjaKunai = kunaiObject.GetComponent<NinjaKunai>();
         ninjaKunai.Initialise(this, direction);
         m_kunais.Add(ninjaKunai);
 
@@ -635,7 +634,7 @@ public class Ninja : MonoBehaviour
         // Short dashes are stretched to at least 40 units. For example, a tap 10 units away still
         // dashes 40 units. The ninja then slides SlideLenght further.
         float minDashlength = 40;
-        float dashLength = Mathf.Max(minDashlength, (m_slidePosition - transform.position).magnitude * 1.0f);
+        float dashLength = Mathf.Max(minDashlength, (m_slidePosition - transform.position).magnitude);
         m_slideDirection = (m_slidePosition - transform.position).normalized;
         m_slidePosition = transform.position + m_slideDirection * dashLength;
         m_endDashPosition = transform.position + m_slideDirection * dashLength + m_slideDirection * SlideLenght;
@@ -651,35 +650,32 @@ public class Ninja : MonoBehaviour
         // to about 6 units.
         for (int i = 0; i < 3; ++i)
         {
-            Ray2D r = new Ray2D(transform.position - slideDirectionRight * ((float)i - 1) * 3, m_slidePosition - transform.position);
+            Ray2D r = new Ray2D(transform.position - slideDirectionRight * (i - 1) * 3, m_slidePosition - transform.position);
             m_ray.Add(r);
             // The same collider can appear in several rays. AddCollision skips a collider that is
             // already predashed.
             hitList.AddRange(Physics2D.RaycastAll(r.origin, r.direction, (m_slidePosition - transform.position).magnitude).ToList());
         }
-        var i_testRay = 0;
         // Sorted nearest first, comparing distances truncated to whole units.
-        hitList.Sort((d, hit2D) =>
+        hitList.Sort((a, b) =>
         {
-            return (int)((d.collider.transform.position - transform.position).magnitude -
-          (hit2D.collider.transform.position - transform.position).magnitude);
+            return (int)((a.collider.transform.position - transform.position).magnitude -
+          (b.collider.transform.position - transform.position).magnitude);
         });
 
         m_lastDashHits = 0;
         foreach (var raycast in hitList)
         {
-            var oInfo = raycast.collider.GetComponent<iNinjaCollider>();
-            if (oInfo != null)
+            var ninjaCollider = raycast.collider.GetComponent<iNinjaCollider>();
+            if (ninjaCollider != null)
             {
-                AddCollision(oInfo, (raycast.collider.transform.position - transform.position).magnitude);
+                AddCollision(ninjaCollider, (raycast.collider.transform.position - transform.position).magnitude);
 
-                if (!oInfo.IsDecor())
+                if (!ninjaCollider.IsDecor())
                 {
                     m_lastDashHits++;
                 }
             }
-
-            ++i_testRay;
 
         }
         // A dash that touches nothing ends the combo right away.
@@ -729,14 +725,14 @@ public class Ninja : MonoBehaviour
     /// <summary>
     /// These orbs are instantiated, not taken from the pool.
     /// </summary>
-    public void InstantGiveSkull(int bulletCount, int ScorePerBullet, Vector3 position)
+    public void InstantGiveSkull(int bulletCount, int scorePerBullet, Vector3 position)
     {
         for (int i = 0; i < bulletCount; ++i)
         {
             var skullObj = Instantiate(Skull, position, Quaternion.identity);
 
             var skull = skullObj.GetComponent<SkullCollectable>();
-            skull.Initialise(this, ScorePerBullet, m_skullDestroyFXPool);
+            skull.Initialise(this, scorePerBullet, m_skullDestroyFXPool);
         }
     }
 
@@ -807,13 +803,13 @@ public class Ninja : MonoBehaviour
     /// <summary>
     /// Called by the ninja to freeze the gameplay
     /// </summary>
-    /// <param name="f"></param>
-    public void CallFreeze(float f)
+    /// <param name="duration"></param>
+    public void CallFreeze(float duration)
     {
         // Stores the real-time end of the freeze so a new dash can tell whether it is still
         // running.
-        m_callFreezeDate = Time.realtimeSinceStartup + f;
-        Controler.FreezeFor(f);
+        m_callFreezeDate = Time.realtimeSinceStartup + duration;
+        Controler.FreezeFor(duration);
     }
 
     /// <summary>
@@ -825,25 +821,22 @@ public class Ninja : MonoBehaviour
     {
         // The side margin grows with xBorderLimit. The bottom margin is 0.05 and the top limit is
         // 0.85 of the viewport.
-        float xl = 0.05f+ xBorderLimit;
-        float yl = 0.05f;
+        float xMargin = 0.05f+ xBorderLimit;
+        float yMargin = 0.05f;
 
-        var d = speed;
-        float ddeba = 0x7FFFFFFF;
-        float dslide = 0x7FFFFFFF;
+        var step = speed;
+        float distanceToDashEnd = (m_endDashPosition - transform.position).magnitude;
+        float distanceToSlide = (m_slidePosition - transform.position).magnitude;
 
-        ddeba = (m_endDashPosition - transform.position).magnitude;
-        dslide = (m_slidePosition - transform.position).magnitude;
-
-        Vector3 target = new Vector3(transform.position.x + offset.x * d, transform.position.y + offset.y * d, transform.position.z);
+        Vector3 target = new Vector3(transform.position.x + offset.x * step, transform.position.y + offset.y * step, transform.position.z);
         // When the slide point is reached, the ninja stops there this frame, turns on the collider
         // and starts sliding. A short freeze plays only if the dash hit something.
-        if (dslide < d && State != NinjaState.Sliding)
+        if (distanceToSlide < step && State != NinjaState.Sliding)
         {
             target = m_slidePosition;
             m_collider.enabled = true;
             State = NinjaState.Sliding;
-            d = 0;
+            step = 0;
             SlidingTimer = SlideDuration;
             Visual.Flip(offset.x < 0, false);
 
@@ -853,7 +846,7 @@ public class Ninja : MonoBehaviour
             }
         }
         // Moving past the end of the slide snaps the ninja to it and ends the move.
-        if (ddeba < d)
+        if (distanceToDashEnd < step)
         {
             target = m_endDashPosition;
             SetToIdle();
@@ -864,7 +857,7 @@ public class Ninja : MonoBehaviour
 
         // Hitting a side wall cancels horizontal motion. A move that is mostly horizontal, with a
         // vertical part under 0.7, stops completely.
-        if ((viewPos.x < xl && m_slideDirection.x < 0) || (viewPos.x > 1 - xl && m_slideDirection.x > 0))
+        if ((viewPos.x < xMargin && m_slideDirection.x < 0) || (viewPos.x > 1 - xMargin && m_slideDirection.x > 0))
         {
             VisualFX.StopTrail();
 
@@ -878,7 +871,7 @@ public class Ninja : MonoBehaviour
         }
 
         // Hitting the bottom stops all motion.
-        if(viewPos.y < yl && m_slideDirection.y < 0)
+        if(viewPos.y < yMargin && m_slideDirection.y < 0)
         {
             VisualFX.StopTrail();
 
@@ -889,7 +882,7 @@ public class Ninja : MonoBehaviour
         }
 
         // Hitting the top cancels vertical motion, and stops a mostly vertical move.
-        if (viewPos.y > 0.90f - yl)
+        if (viewPos.y > 0.90f - yMargin)
         {
             VisualFX.StopTrail();
 
@@ -904,8 +897,8 @@ public class Ninja : MonoBehaviour
 
 
         // The ninja always ends up inside the margins.
-        viewPos.x = Mathf.Clamp(viewPos.x, xl, 1 - xl);
-        viewPos.y = Mathf.Clamp(viewPos.y, yl, 0.90f - yl);
+        viewPos.x = Mathf.Clamp(viewPos.x, xMargin, 1 - xMargin);
+        viewPos.y = Mathf.Clamp(viewPos.y, yMargin, 0.90f - yMargin);
         target = m_mainCamera.ViewportToWorldPoint(viewPos);
 
         transform.position = target;
@@ -979,16 +972,16 @@ public class Ninja : MonoBehaviour
     /// <summary>
     /// Register the hit and notify UI
     /// </summary>
-    /// <param name="mScoreToAdd"></param>
+    /// <param name="scoreToAdd"></param>
     /// <param name="collect"></param>
-    public void OnSkullCollectableCollid(int mScoreToAdd, SkullCollectable collect)
+    public void OnSkullCollectableCollid(int scoreToAdd, SkullCollectable collect)
     {
         FMODUnity.RuntimeManager.PlayOneShot("event:/UI/UI_Orbs");
 
 
         Skulls.Remove(collect);
         collect.Destroy();
-        m_currentScore += mScoreToAdd;
+        m_currentScore += scoreToAdd;
         // Collection raises OnScoreChange with the running total.
         OnScoreChange(this, m_currentScore);
     }
@@ -1018,43 +1011,43 @@ public class Ninja : MonoBehaviour
         LockInput(true);
         CreateDash(giant.transform.position + new Vector3(1, 1, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(0.6f, -1f, 0f) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(-1, 0.5f, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(0.3f, 1, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(0, -1, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(-0.5f, 0.5f, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(1, 0, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(-1f, -0.6f, 0f) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(0.3f, 1, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(0.2f, -1f, 0f) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(-1, 1, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(0, -1, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         CreateDash(giant.transform.position + new Vector3(0, 1, 0) * magnitude);
         giant.PlayHitFeedback(this);
-        yield return new WaitForSeconds((dashDuration));
+        yield return new WaitForSeconds(dashDuration);
         LockInput(false);
     }
 
@@ -1089,7 +1082,7 @@ public class Ninja : MonoBehaviour
             mage.SetAnimatorSpeed(0);
             // The delay shortens by 0.01 s each strike, from 0.2 s down to 0.05 s at the 15th, and
             // is waited twice per strike.
-            float waitTime = Mathf.Max(0.2f - (float)i * 0.01f, 0.05f);
+            float waitTime = Mathf.Max(0.2f - i * 0.01f, 0.05f);
             yield return new WaitForSeconds(waitTime );
             yield return new WaitForSeconds(waitTime );
 
@@ -1151,12 +1144,12 @@ public class Ninja : MonoBehaviour
         if (HasShield)
         {
 
-            var brokenShield = Instantiate(BrokenShield, transform.position, Quaternion.identity);
+            Instantiate(BrokenShield, transform.position, Quaternion.identity);
             FMODUnity.RuntimeManager.PlayOneShot("event:/FOLEYS/PLAYER/FOL_ShieldBreak");
         }
         else
         {
-            var brokenHeart = Instantiate(BrokenHeart, transform.position, Quaternion.identity);
+            Instantiate(BrokenHeart, transform.position, Quaternion.identity);
             // The life count is read before LoseLife, so the death sound plays when no life is
             // left at this point.
             if (Controler.GetLifePoint() > 0)
