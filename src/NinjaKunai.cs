@@ -57,9 +57,9 @@ public class NinjaKunai : MonoBehaviour {
         // The position is measured from the owner's current position, so the kunai moves with the
         // ninja.
         transform.position = m_owner.transform.position + (m_distanceTraveled * Direction);
-        var w = m_mainCamera.WorldToViewportPoint(transform.position);
+        var viewportPosition = m_mainCamera.WorldToViewportPoint(transform.position);
         // Leaving the viewport counts as a miss, which ends the combo.
-        if(w.x < 0 || w.y < 0 || w.x > 1 || w.y > 1)
+        if(viewportPosition.x < 0 || viewportPosition.y < 0 || viewportPosition.x > 1 || viewportPosition.y > 1)
         {
             m_owner.OnFailKunai();
             Destroy();

@@ -61,18 +61,18 @@ public class NinjaLine : MonoBehaviour
 				// positionCount. Life then resets for the next point.
 				if(count>1)
 				{
-					var vector3s = new Vector3[count];
-					lineRenderer.GetPositions(vector3s);
+					var positions = new Vector3[count];
+					lineRenderer.GetPositions(positions);
 
-					var temp = new Vector3[count-1];
-					for(int j=1;j<vector3s.Length;++j)
+					var remainingPositions = new Vector3[count-1];
+					for(int j=1;j<positions.Length;++j)
 					{
-						temp[j-1] = vector3s[j];
+						remainingPositions[j-1] = positions[j];
 					}
 
-					count = temp.Length;
+					count = remainingPositions.Length;
 					lineRenderer.positionCount = count;
-					lineRenderer.SetPositions(temp);
+					lineRenderer.SetPositions(remainingPositions);
 
 					if(count>1)
 					{

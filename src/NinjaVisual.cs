@@ -184,24 +184,24 @@ public class NinjaVisual : MonoBehaviour
     /// Turns the slide direction into a Z rotation with 0 meaning down: (1,0) gives atan(0)+π/2 =
     /// 90°, and (-1,0) adds π for 270°. A zero x gives 180° going up and 0 going down.
     /// </summary>
-    public void SetRotation(Vector3 mSlideDirection)
+    public void SetRotation(Vector3 slideDirection)
     {
 
-        float timeAngle = 0;
-        if (mSlideDirection.x == 0f)
+        float angle = 0;
+        if (slideDirection.x == 0f)
         {
-            timeAngle = mSlideDirection.y > 0f ? Mathf.PI : 0;
+            angle = slideDirection.y > 0f ? Mathf.PI : 0;
         }
         else
         {
-            timeAngle = Mathf.Atan(mSlideDirection.y / mSlideDirection.x) + Mathf.PI / 2;
-            if (mSlideDirection.x < 0)
+            angle = Mathf.Atan(slideDirection.y / slideDirection.x) + Mathf.PI / 2;
+            if (slideDirection.x < 0)
             {
-                timeAngle = timeAngle + Mathf.PI;
+                angle = angle + Mathf.PI;
             }
         }
 
-        RotationRoot.transform.rotation = Quaternion.Euler(0, 0, timeAngle * Mathf.Rad2Deg);
+        RotationRoot.transform.rotation = Quaternion.Euler(0, 0, angle * Mathf.Rad2Deg);
 
     }
 

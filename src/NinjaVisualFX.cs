@@ -46,17 +46,17 @@ public class NinjaVisualFX : MonoBehaviour
 
     IEnumerator SkinChangeCoroutine(NinjaSkin skin)
     {
-        GameObject pmGO = GameObject.FindWithTag("PoolManager");
+        GameObject poolManagerObject = GameObject.FindWithTag("PoolManager");
         // Polls every frame until an object tagged PoolManager appears; until then trailGroundPool
         // stays null and OnDash skips the ground trail.
-        while (pmGO == null)
+        while (poolManagerObject == null)
         {
             yield return new WaitForEndOfFrame();
-            pmGO = GameObject.FindWithTag("PoolManager");
+            poolManagerObject = GameObject.FindWithTag("PoolManager");
         }
-        PoolManager pm = pmGO.GetComponent<PoolManager>();
+        PoolManager poolManager = poolManagerObject.GetComponent<PoolManager>();
 
-        trailGroundPool = pm.GetPool(skin.TrailGroundSpecific);
+        trailGroundPool = poolManager.GetPool(skin.TrailGroundSpecific);
     }
 
     /// <summary>
@@ -138,7 +138,7 @@ public class NinjaVisualFX : MonoBehaviour
         }
 
     }
-    public void OnDash(Vector3 mSlideDirection)
+    public void OnDash(Vector3 slideDirection)
     {
         StopTrail();
 
