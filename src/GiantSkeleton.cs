@@ -34,8 +34,8 @@ protected override void Awake()
   List<string> valeursEnum = System.Enum.GetNames(typeof(Minigames)).ToList();
 
   // The scene loaded is named after the chosen enum value.
-  string name = valeursEnum[Mathf.Min((int)(Random.value*valeursEnum.Count), valeursEnum.Count-1)];
-  SceneManager.LoadScene(name, LoadSceneMode.Additive);
+  string sceneName = valeursEnum[Mathf.Min((int)(Random.value*valeursEnum.Count), valeursEnum.Count-1)];
+  SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
 }
 
 public override void Advance(float dt)

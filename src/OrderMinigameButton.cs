@@ -38,7 +38,7 @@ public class OrderMinigameButton : MonoBehaviour
         {
             // The bump tween is kept so Initialise can destroy it if the button is reshuffled
             // mid-animation.
-            m_bump = TweenScale.AddTween(this.gameObject, Vector3.one, Vector3.one * 0f, 0.2f, m_frames.ToArray());
+            m_bump = TweenScale.AddTween(this.gameObject, Vector3.one, Vector3.zero, 0.2f, m_frames.ToArray());
             m_minigame.OnButtonCliced(this);
         }
     }

@@ -34,10 +34,6 @@ public class SafeZoneMinigame : BaseMinigame
         LifeGauge.rectTransform.sizeDelta = new Vector2(m_bossBaslifeSize.x, m_bossBaslifeSize.y);
 
         base.Awake();
-        Rect safeZoneRect = SafeZoneVisual.rectTransform.rect;
-        // This width is computed but not used; the hit test compares against SafeZoneWidth as a
-        // percentage of the half-track.
-        float width = safeZoneRect.width * (SafeZoneWidth / 100f);
         m_visualColor = SafeZoneVisual.color;
     }
     override public void StartMinigame()

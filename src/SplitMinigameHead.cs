@@ -59,13 +59,13 @@ public class SplitMinigameHead : MonoBehaviour
     {
         destroyFX.transform.localScale = this.transform.localScale * 140;
         destroyFX.SetActive(true);
-        var waitForFixed = new WaitForEndOfFrame();
+        var wait = new WaitForEndOfFrame();
         // Fades over about 0.25 s at a rate of 4 per second, then waits so the destroy effect can
         // finish before the object goes.
         for (float i = 0; i < 1f; i += Time.deltaTime * 4f)
         {
             image.color = new Color(i, i, i, 1 - i);
-            yield return waitForFixed;
+            yield return wait;
         }
         image.color = new Color(1, 1, 1, 0);
         yield return new WaitForSeconds(0.75f);

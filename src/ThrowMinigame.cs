@@ -61,11 +61,11 @@ public class ThrowMinigame : BaseMinigame
         {
             int availableId = idAvaliabled[Mathf.Min((int)((Random.value * idAvaliabled.Count)), idAvaliabled.Count - 1)];
 
-            var GO = Instantiate(KunaiPrefab, Spawn[availableId], false);
-            GO.gameObject.SetActive(true);
-            GO.SpawnID = availableId;
-            GO.Initialise(this, minigameCamera);
-            m_kunais.Add(GO);
+            var kunai = Instantiate(KunaiPrefab, Spawn[availableId], false);
+            kunai.gameObject.SetActive(true);
+            kunai.SpawnID = availableId;
+            kunai.Initialise(this, minigameCamera);
+            m_kunais.Add(kunai);
         }
             
 

@@ -14,11 +14,11 @@ public class ThrowMinigameKunai : MonoBehaviour
     bool m_pressed = false;
 
     Camera m_camera;
-    ThrowMinigame m_head;
+    ThrowMinigame m_minigame;
 
-    public void Initialise(ThrowMinigame head, Camera camera)
+    public void Initialise(ThrowMinigame minigame, Camera camera)
     {
-        m_head = head;
+        m_minigame = minigame;
         m_camera = camera;
     }
 
@@ -55,7 +55,7 @@ public class ThrowMinigameKunai : MonoBehaviour
     {
         if (m_threw)
         {
-            Vector3 player = m_camera.WorldToViewportPoint(m_head.Visual.transform.position);
+            Vector3 player = m_camera.WorldToViewportPoint(m_minigame.Visual.transform.position);
             Vector3 kunai = m_camera.WorldToViewportPoint(transform.position);
             kunai.z = 0f;
             player.z = 0f;
@@ -72,7 +72,7 @@ public class ThrowMinigameKunai : MonoBehaviour
             // screen regardless of camera distance.
             if ((kunai - player).magnitude < 0.2f)
             {
-                m_head.OnHit();
+                m_minigame.OnHit();
 
                 Destroy(gameObject);
                 return;
