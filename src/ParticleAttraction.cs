@@ -31,8 +31,8 @@ public class ParticleAttraction : MonoBehaviour
         {
             // The age fraction runs from 0 at birth to 1 at death; for example, a lifetime of 2
             // with 0.5 left gives 0.75.
-            float time = speedCurve.Evaluate(1f - particles[i].remainingLifetime / particles[i].startLifetime);
-            particles[i].velocity = Vector3.Lerp(particles[i].velocity, (pos - particles[i].position) * speed, time);
+            float blend = speedCurve.Evaluate(1f - particles[i].remainingLifetime / particles[i].startLifetime);
+            particles[i].velocity = Vector3.Lerp(particles[i].velocity, (pos - particles[i].position) * speed, blend);
         }
 
         particleSystem.SetParticles(particles, particleSystem.particleCount);

@@ -34,13 +34,7 @@ public class SpriteSwapper : MonoBehaviour
 	}
 	private void ChangeSprite()
 	{
-		Sprite sprite = m_renderer.sprite;
-
-
-		sprite = GetSpriteIn(Anim);
-
-
-		m_renderer.sprite = sprite;
+		m_renderer.sprite = GetSpriteIn(Anim);
 	}
 
 	public Sprite GetSpriteIn(List<Sprite> sprites)

@@ -29,8 +29,8 @@ public class TrailNinjaGround : MonoBehaviour
 
         materialPropertyBlock = new MaterialPropertyBlock();
         trailRenderer.GetPropertyBlock(materialPropertyBlock);
-        Color _color = trailRenderer.material.GetColor("_Color");
-        materialPropertyBlock.SetColor("_Color", new Color(_color.r, _color.g, _color.b,1));
+        Color color = trailRenderer.material.GetColor("_Color");
+        materialPropertyBlock.SetColor("_Color", new Color(color.r, color.g, color.b,1));
         trailRenderer.SetPropertyBlock(materialPropertyBlock);
         WaitForEndOfFrame wait = new WaitForEndOfFrame();
         // Alpha is t divided by the trail time, so with a time of 0.5 the alpha is 0.5 after 0.25
@@ -39,12 +39,12 @@ public class TrailNinjaGround : MonoBehaviour
         while (t > 0)
         {
             t -= Time.deltaTime;
-            materialPropertyBlock.SetColor("_Color", new Color(_color.r, _color.g, _color.b, t / trailRenderer.time));
+            materialPropertyBlock.SetColor("_Color", new Color(color.r, color.g, color.b, t / trailRenderer.time));
             trailRenderer.SetPropertyBlock(materialPropertyBlock);
             yield return wait;
         }
         // The last loop step can leave alpha below 0, so it is set to exactly 0 here.
-        materialPropertyBlock.SetColor("_Color", new Color(_color.r, _color.g, _color.b, 0));
+        materialPropertyBlock.SetColor("_Color", new Color(color.r, color.g, color.b, 0));
         trailRenderer.SetPropertyBlock(materialPropertyBlock);
 
         if (destroyTrailOnEnd)
