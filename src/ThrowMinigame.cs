@@ -59,7 +59,7 @@ public class ThrowMinigame : BaseMinigame
         // six.
         if (m_kunais.Count < 3)
         {
-            int availableId = idAvaliabled[Mathf.Min((int)((Random.value * idAvaliabled.Count)), idAvaliabled.Count - 1)];
+            int availableId = idAvaliabled[Mathf.Min((int)(Random.value * idAvaliabled.Count), idAvaliabled.Count - 1)];
 
             var kunai = Instantiate(KunaiPrefab, Spawn[availableId], false);
             kunai.gameObject.SetActive(true);
